@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class TestScreen2 : ScreenBase
+{
+	public TestScreen2()
+		: base()
+	{
+	}
+
+	private void OnCreate1(GameObject _sender)
+	{
+		ScreenManager.Instance.OpenScreen("TestPopupScreen");
+	}
+
+	private void OnCreate2(GameObject _sender)
+	{
+		ScreenBase screen = ScreenManager.Instance.OpenScreen("TestScreen");
+		// Makes the opened screen transition in from the top.
+		screen.TransitionOn = TransitionType.Top;
+	}
+
+	private void OnExit(GameObject _sender)
+	{
+		ExitScreen();
+	}
+}
