@@ -710,7 +710,7 @@ public class CardController : MonoBehaviour
 
 					    // The counter is incremented before dividing, so the tenth perfect timing
 					    // reports 1.0. Clamp01 keeps later values at 1.
-					    AchievementManager.Instance.RegisterAchievement (AchievementType.perfectTimingStreak, Mathf.Clamp01(++GameProgressManager.Instance.PerfectTimings / 10.0f));
+					    AchievementManager.Instance.RegisterAchievement (AchievementType.AchieveXTimesPerfectTiming, Mathf.Clamp01(++GameProgressManager.Instance.PerfectTimings / 10.0f));
 				    }
 					
 					else

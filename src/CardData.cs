@@ -24,7 +24,7 @@ public class CardData: DataBaseEntry, IComparable
     int _energyCost, int _basicValue, 
     Dictionary<TerrainType, int> _terrainModifiers, UnlockingType _unlockingType,
     Dictionary<TrackType, MedalType> _unlockMedalType, int? _unlockLevel,
-    bool _unlockedAtLevelUp, string _unlockCode )
+    bool _unlockedAtLevelUp = false, string _unlockCode = null )
   {
     Id = _id;
     Shape = _type;

@@ -496,7 +496,7 @@ public class GameProgressManager
 		{
 			if(data.Shape == CardShape.NormalStraight && data.BasicValue > straightCard.BasicValue)
 				straightCard = data;
-			else if (data.Shape == CardShape.NormalLeftRight && data.BasicValue > basicCard.BasicValue)
+			else if (data.Shape == CardShape.NormalCurve && data.BasicValue > basicCard.BasicValue)
 				basicCard = data;
 		}
 		

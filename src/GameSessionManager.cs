@@ -38,6 +38,7 @@ public class GameSessionManager : MonoBehaviour
 {
     public enum GameplayState
     {
+        Pre,
         Start,
         Race,
         End

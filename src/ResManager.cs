@@ -29,7 +29,8 @@ public class ResManager : MonoBehaviour
 	{
 		Bottom = 0,
 		SidesCenter = 1,
-		SidesBottom = 2
+		SidesBottom = 2,
+		BottomCenter = Bottom
 	}
 	
 	/// <summary>

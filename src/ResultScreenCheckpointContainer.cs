@@ -1,102 +1,185 @@
 using UnityEngine;
-public class ResultScreenCheckpointContainer {
-	private float mTimer;
-	private float mTimeBeforeCheckpoint;
-	private float mDurationPerCheckpoint;
-	private float mCheckpointRemaining;
 
-	private int mCurrentValue;
-	private int mCheckpointToRemove;
-	private int mTargetValue;
-	private int mCheckpointCurrentGain;
+/// <summary>
+/// Reveals checkpoint sprites one by one and counts the XP label up towards the total gained.
+/// </summary>
+public class ResultScreenCheckpointContainer
+{
+    public ResultScreenCheckpointContainer(Transform _checkpointsRoot, Transform _xpRoot)
+    {
+        Root = new Transform[2];
+        Root[0] = _checkpointsRoot;
+        Root[1] = _xpRoot;
 
-    private UILabel mCheckpointOverviewLabel;
-    private UILabel mXPGainedLabel;
+        // Exactly 35 children named CP01 to CP35 must exist; the format pads to two digits, so
+        // index 0 looks up "CP01".
+        mCheckpointSprites = new UISprite[35];
+        for(int i = 0; i<35; i++)
+        {
+            mCheckpointSprites[i] = _checkpointsRoot.FindChild("CP" + 
+                string.Format("{0:00}", i+1)).GetComponent<UISprite>();
+        }
+        mLabelXP = _xpRoot.FindChild("FieldXPGained").GetComponent<UILabel>();
+        mLocaLabelXP = _xpRoot.FindChild("LabelXP").GetComponent<UILocaLabel>();
 
+        Init(0.0f, 0);
+    }
 
-	public ResultScreenCheckpointContainer (Transform _root1, Transform _root2) {
-		Root = _root1;
+    #region Fields
+    private UISprite[] mCheckpointSprites;
+    private UILabel mLabelXP;
+    private UILocaLabel mLocaLabelXP;
+    #endregion
+    #region Properties
+    public Transform[] Root { get; private set; }
+    public bool Finished { get; private set; }
+    #endregion
 
-		mCheckpointOverviewLabel = _root1.FindChild("FieldXpGained").GetComponent<UILabel>();
-		mXPGainedLabel = _root2.FindChild("FieldXpGained").GetComponent<UILabel>();
-		
-		mTimer = 0f;
-		mTimeBeforeCheckpoint = 0f;
-		mDurationPerCheckpoint = 0f;
-		mCheckpointRemaining = 0f;
-		mCheckpointCurrentGain = 0;
-		Finished = false;
-		SetActive(false);
-	}
+    private float mTimer;
+    private float mDuration;
+    private int mCounter;
+    private float mXPValue;
+    private float mXPGained;
+    private CheckPointPerformanceInfo[] mCppis;
 
-	public bool Finished { get; private set; }
+    public void Init(float _duration, uint _xpGained)
+    {
+        mTimer = 0;
+        mDuration = _duration;
+        mCounter = 0;
+        mXPValue = 0;
+        mXPGained = _xpGained;
 
-	public Transform Root { get; private set; }
-	
-	/// <summary>
-	/// Takes the XP gain as the starting figure for the "+N XP" label; the checkpoint total counts
-	/// up from 0 to the card value.
-	/// </summary>
-	public void Init (float _durationPerCheckpoint, uint _valueTarget) {
-		mTimer = 0f;
-		mTimeBeforeCheckpoint = 0f;
-		mDurationPerCheckpoint = _durationPerCheckpoint;
-		mCheckpointRemaining = mDurationPerCheckpoint;
+        Finished = false;
 
-		mCheckpointOverviewLabel.text = CardUtility.GetCardValue(GameSessionManager.SessionData.CheckpointPerformance).ToString();
-		
-		mCurrentValue = 0;
-		mTargetValue = CardUtility.GetCardValue(GameSessionManager.SessionData.CheckpointPerformance);
-		
-		mCheckpointToRemove = (int)_valueTarget;
-		
-		mCheckpointCurrentGain = 0;
+        if(GameSessionManager.Instance != null && GameSessionManager.SessionData.CheckpointPerformance != null )
+        {
+            mCppis = GameSessionManager.SessionData.CheckpointPerformance.ToArray();
 
-		Finished = false;
-		SetActive(false);
-	}
-	
-	public void Update () {
-        if(mCurrentValue != mTargetValue) {
-            if (mTimer == 0f) {
-                AudioController.Play("uiswitch", AudioHolder.AudioHolderTransform);
+            // Total XP gained should be equal to the sum of all checkpoint XP earned unless a 
+            // player-ranking bonus was applied.
+            float xpSum = SumXP(mCppis.Length-1);
+            if (_xpGained > xpSum)
+            {
+                for (int i = 0; i < mCppis.Length; ++i)
+                {
+                    // We spread the bonus amongst the different checkpoints earned.
+                    mCppis[i].XPValue += (_xpGained - xpSum) / mCppis.Length;
+                }
+            }
+        }
+        SetActive(false);
+    }
+
+    public void Update()
+    {
+        if(Finished == false)
+        {
+            // Only true on the first frame, because mTimer is advanced at the end of every Update.
+            if(mTimer == 0 && mCounter == 0)
+            {
+                mLabelXP.gameObject.SetActiveRecursively(true);
+                mLocaLabelXP.gameObject.SetActiveRecursively(true);
             }
 
-            SetActive(true);
-           	
-			mTimer += Time.deltaTime;
-			
-            // Past the remaining time, jump straight to the target. This path uses
-            // mCheckpointCurrentGain from the frame before, then sets it to 1.
-            if (mTimer > mCheckpointRemaining) {
-                mCurrentValue += mTargetValue - mCurrentValue;
-            	mCheckpointToRemove -= mCheckpointCurrentGain;
-            	mCheckpointCurrentGain = 1;
-            } else {
-            	// Otherwise step one checkpoint per frame. While still within one checkpoint
-            	// duration, the remaining time shrinks by one step; after that it is forced to 0,
-            	// so the next frame takes the jump above.
-            	if(mTimer <= mDurationPerCheckpoint){
-            		mCheckpointRemaining -= mDurationPerCheckpoint;
-            	} else {
-            		mCheckpointRemaining = 0;
-            	}
-				mCheckpointToRemove+=mCheckpointCurrentGain;
-				mCheckpointCurrentGain = 0;
-				mCurrentValue++;
-				
+            // Each checkpoint takes mDuration seconds. Subtracting mDuration keeps the overshoot,
+            // so the next interval is not lengthened.
+            if(mTimer > mDuration)
+            {
+                ++mCounter;
+                // This requires at least one checkpoint; with none, index mCounter-1 would read
+                // element 0 of an empty array.
+                if(mCounter >= mCppis.Length)
+                {
+                    mTimer = 0;
+                    Finished = true;
+                }
+                else
+                {
+                    mTimer -= mDuration;
+                }
+
+                mCheckpointSprites[mCounter-1].color = GetColor(mCppis[mCounter-1]);
+                mCheckpointSprites[mCounter - 1].gameObject.SetActiveRecursively(true);
+                // The label restarts from the exact running total so interpolation error does not
+                // build up.
+                mXPValue = SumXP(mCounter-1);
+
+                AudioController.Play("experience", AudioHolder.AudioHolderTransform);
             }
-            mCheckpointOverviewLabel.text = mCurrentValue.ToString();
-            mXPGainedLabel.text = "+"+mCheckpointToRemove.ToString()+" XP";
-		} else {
-			// When the count reaches its target, the XP label is cleared and Finished is set; a
-			// target of 0 finishes on the first Update without showing anything.
-			mXPGainedLabel.text = "";
-			Finished = true;
-		}	
-	}
-	
-	public void SetActive (bool _active) {
-    	Root.gameObject.SetActiveRecursively(_active);
-	}
+
+            if (mCounter < mCppis.Length)
+            {
+                // Adds the fraction of the current checkpoint already elapsed, e.g. half of 10 XP
+                // when mTimer is mDuration/2.
+                mXPValue += (mCppis[mCounter].XPValue) * mTimer / mDuration;
+            }
+            
+            // Clamped so rounding or the bonus spread never shows more than the total. Once
+            // finished, the label snaps to the exact total.
+            if(mXPValue > mXPGained + float.Epsilon)
+            {
+                mXPValue = mXPGained;
+            }
+            else if(Finished == true && mXPValue != mXPGained)
+            {
+                mXPValue = mXPGained;
+            }
+
+            mLabelXP.text = string.Format("{0:0}", mXPValue);
+            mTimer += Time.deltaTime;
+        }
+    }
+    
+    public void SetActive(bool _active)
+    {
+        foreach(Transform root in Root)
+        {
+            root.gameObject.SetActiveRecursively(_active);
+        }
+    }
+
+    private float SumXP(int _index)
+    {
+        float sum = 0;
+        for (int i = 0; i <= _index; ++i)
+        {
+            sum += mCppis[i].XPValue;
+        }
+        return sum;
+    }
+
+
+    private Color GetColor(CheckPointPerformanceInfo _cppi)
+    {
+        Color color = Color.white;
+        // Timing only matters when the right shape was played; any other card event shows as
+        // wrong.
+        if(_cppi.CardEvent == CardController.CardEvent.CorrectShape)
+        {
+            switch(_cppi.Timing)
+            {
+                case Checkpoint.PositionTiming.Good:
+                    color = Props.CARD_PLAYED_NOTIF_COLOR_BAD;
+                    break;
+                case Checkpoint.PositionTiming.VeryGood:
+                    color = Props.CARD_PLAYED_NOTIF_COLOR_GOOD;
+                    break;
+                case Checkpoint.PositionTiming.Perfect:
+                    color = Props.CARD_PLAYED_NOTIF_COLOR_PERFECT;
+                    break;
+                default:
+                    color = Props.CARD_PLAYED_NOTIF_COLOR_WRONG;
+                    break;
+            }
+        }
+        else
+        {
+            color = Props.CARD_PLAYED_NOTIF_COLOR_WRONG;
+        }
+
+        // Forces the colour to be opaque whatever alpha the configured notification colours carry.
+        color.a = 1;
+        return color;
+    }
 }

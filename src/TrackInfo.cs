@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class TrackInfo {
-	public enum CardSelectionType { Ok, WrongSurface, WrongShape };
+	public enum CardSelectionType { Ok, WrongSurface, WrongShape, VALID = Ok };
 
 	public CheckpointInfo[] Checkpoints { get; private set; }
 	public int FTurns { get; private set; }

@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// Does what the engine's player does for the game: builds the scenes, runs frames of 1/30 s,
+	/// turns typed commands into touches and key presses, and prints what is on the screen.
+	/// </summary>
+	public static class GameHost
+	{
+		public const float FRAME = 1f / 30f;
+
+		/// <summary>
+		/// Starts the game anew: the menu scene, run until its first screens have settled.
+		/// </summary>
+		public static string Start()
+		{
+			PlayerLoop.Reset();
+			PlayerLoop.SceneBuilders[Loader.MENU_SCENE] = MenuScene.Build;
+			PlayerLoop.LoadScene(Loader.MENU_SCENE);
+			Settle();
+			return Show();
+		}
+
+		public static void Frames(float _seconds)
+		{
+			for (float t = 0; t < _seconds - FRAME / 2 && !PlayerLoop.QuitRequested; t += FRAME)
+			{
+				PlayerLoop.Step(FRAME);
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until no screen is moving in or out (30 s at the most).
+		/// </summary>
+		public static void Settle()
+		{
+			for (int i = 0; i < 900 && !PlayerLoop.QuitRequested; i++)
+			{
+				PlayerLoop.Step(FRAME);
+				if (i >= 2 && !Moving())
+				{
+					return;
+				}
+			}
+		}
+
+		private static bool Moving()
+		{
+			if (ScreenManager.Instance == null)
+			{
+				return false;
+			}
+			ScreenBase[] screens = ScreenManager.Instance.Screens;
+			return screens.Length == 0 || ScreenManager.Instance.ForceBlack
+				|| screens.Any(s => s.IsExiting || s.ScreenState != ScreenState.Active && s.ScreenState != ScreenState.Hidden);
+		}
+
+		/// <summary>
+		/// Runs one command line and returns what the host prints for it.
+		/// </summary>
+		public static string Run(string _line)
+		{
+			string line = _line.Trim();
+			int space = line.IndexOf(' ');
+			string verb = space < 0 ? line : line.Substring(0, space);
+			string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+			switch (verb)
+			{
+				case "":
+				case "show":
+					return Show();
+				case "tap":
+				{
+					GameObject go = Tappable(rest);
+					if (go == null)
+					{
+						return "nothing to tap at " + rest + "\n";
+					}
+					UICamera.Press(go);
+					PlayerLoop.Step(FRAME);
+					UICamera.Release(go, true);
+					break;
+				}
+				case "drag":
+				{
+					string[] parts = SplitLast(rest, 2);
+					GameObject go = Tappable(parts[0]);
+					if (go == null)
+					{
+						return "nothing to drag at " + parts[0] + "\n";
+					}
+					Vector2 delta = new Vector2(Number(parts[1]), Number(parts[2]));
+					UICamera.Press(go);
+					PlayerLoop.Step(FRAME);
+					for (int i = 1; i <= 5; i++)
+					{
+						UICamera.Drag(go, delta / 5f);
+						PlayerLoop.Step(FRAME);
+					}
+					break;
+				}
+				case "drop":
+				{
+					int split = rest.IndexOf(" UI Root", StringComparison.Ordinal);
+					GameObject dragged = split < 0 ? null : Tappable(rest.Substring(0, split));
+					GameObject onto = split < 0 ? null : Tappable(rest.Substring(split + 1));
+					if (dragged == null || onto == null)
+					{
+						return "drop needs two objects: drop PATH ONTO\n";
+					}
+					UICamera.Drop(dragged, onto);
+					UICamera.Release(dragged, false);
+					break;
+				}
+				case "type":
+				{
+					GameObject go = null;
+					string text = "";
+					for (int split = rest.LastIndexOf(' '); split > 0 && go == null; split = rest.LastIndexOf(' ', split - 1))
+					{
+						go = Tappable(rest.Substring(0, split));
+						text = rest.Substring(split + 1);
+					}
+					if (go == null)
+					{
+						return "nothing to type into: type PATH TEXT\n";
+					}
+					UILabel label = go.GetComponentInChildren<UILabel>();
+					if (label != null)
+					{
+						label.text = text;
+					}
+					go.SendMessage("OnInput", text, SendMessageOptions.DontRequireReceiver);
+					break;
+				}
+				case "key":
+				{
+					KeyCode key;
+					if (!Keys.TryGetValue(rest.ToLowerInvariant(), out key))
+					{
+						return "unknown key " + rest + " (escape, menu, 1..6)\n";
+					}
+					Input.PressKey(key);
+					PlayerLoop.Step(FRAME);
+					break;
+				}
+				case "wait":
+					Frames(Number(rest));
+					break;
+				case "quit":
+					PlayerLoop.Quit();
+					PlayerLoop.QuitRequested = true;
+					return Reports();
+				default:
+					return "unknown command " + verb + " (tap, drag, drop, type, key, wait, show, quit)\n";
+			}
+			Settle();
+			return Show() + EndIfQuit();
+		}
+
+		/// <summary>
+		/// When the game has asked to quit, the program ends as the OS ends it: OnApplicationQuit.
+		/// </summary>
+		private static string EndIfQuit()
+		{
+			if (PlayerLoop.QuitRequested)
+			{
+				PlayerLoop.Quit();
+			}
+			return "";
+		}
+
+		private static readonly Dictionary<string, KeyCode> Keys = new Dictionary<string, KeyCode>
+		{
+			{ "escape", KeyCode.Escape }, { "menu", KeyCode.Menu },
+			{ "1", KeyCode.Alpha1 }, { "2", KeyCode.Alpha2 }, { "3", KeyCode.Alpha3 },
+			{ "4", KeyCode.Alpha4 }, { "5", KeyCode.Alpha5 }, { "6", KeyCode.Alpha6 }
+		};
+
+		private static float Number(string _text)
+		{
+			return float.Parse(_text, CultureInfo.InvariantCulture);
+		}
+
+		private static string[] SplitLast(string _text, int _count)
+		{
+			string[] words = _text.Split(' ');
+			string[] result = new string[_count + 1];
+			result[0] = string.Join(" ", words.Take(words.Length - _count));
+			for (int i = 0; i < _count; i++)
+			{
+				result[i + 1] = words[words.Length - _count + i];
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The active object at a scene path whose collider takes touches, as NGUI's raycast would
+		/// find it.
+		/// </summary>
+		public static GameObject Tappable(string _path)
+		{
+			GameObject go = GameObject.Find(_path);
+			return go != null && go.collider != null && go.collider.enabled ? go : null;
+		}
+
+		/// <summary>
+		/// The open screens, top first, with their visible labels and sprites and the buttons that
+		/// can be tapped; then the top bar and what the game told the host.
+		/// </summary>
+		public static string Show()
+		{
+			StringBuilder text = new StringBuilder();
+			if (ScreenManager.Instance != null)
+			{
+				foreach (ScreenBase screen in ScreenManager.Instance.Screens.Reverse())
+				{
+					text.Append("== ").Append(screen.Name).Append(" (").Append(screen.ScreenState).Append(")\n");
+					Describe(screen.transform, text);
+				}
+			}
+			if (TopBar.Instance != null && TopBar.Instance.gameObject.active)
+			{
+				text.Append("== TopBar\n");
+				Describe(TopBar.Instance.transform, text);
+			}
+			return text.ToString() + Reports();
+		}
+
+		private static string Reports()
+		{
+			string text = string.Concat(PlayerLoop.Reports.Select(r => "> " + r + "\n"));
+			PlayerLoop.Reports.Clear();
+			return text;
+		}
+
+		private static void Describe(Transform _t, StringBuilder _text)
+		{
+			if (_t.gameObject.active)
+			{
+				foreach (UILabel label in _t.GetComponents<UILabel>())
+				{
+					if (label.enabled && label.alpha > 0 && !string.IsNullOrEmpty(label.text))
+					{
+						_text.Append("  label \"").Append(label.text.Replace("\n", " ")).Append("\"\n");
+					}
+				}
+				foreach (UISprite sprite in _t.GetComponents<UISprite>())
+				{
+					if (sprite.enabled && sprite.alpha > 0 && !string.IsNullOrEmpty(sprite.spriteName))
+					{
+						_text.Append("  sprite ").Append(sprite.spriteName).Append('\n');
+					}
+				}
+				if (_t.collider != null && _t.collider.enabled && _t.GetComponents<MonoBehaviour>().Length > 0 && !(_t.GetComponent<ScreenBase>() != null))
+				{
+					_text.Append("  button ").Append(PathOf(_t)).Append('\n');
+				}
+			}
+			foreach (Transform child in _t)
+			{
+				Describe(child, _text);
+			}
+		}
+
+		public static string PathOf(Transform _t)
+		{
+			return _t.parent == null ? _t.name : PathOf(_t.parent) + "/" + _t.name;
+		}
+	}
+}

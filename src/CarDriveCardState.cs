@@ -1,0 +1,6 @@
+public enum CarDriveCardState
+{
+	NoneCardPlayed,
+	CorrectShapePlayed,
+	WrongShapePlayed
+}

@@ -1,0 +1,13 @@
+public enum CardPlayedNotificatonType
+{
+	None,
+	FarFromCheckpoint,
+	CheckpointMissed,
+	WrongShape,
+	NotEnoughEnergy,
+	WrongTerrain,
+	Bad,
+	Good,
+	Perfect,
+	Boost
+}

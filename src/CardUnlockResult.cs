@@ -1,0 +1,6 @@
+public enum CardUnlockResult
+{
+	NotFound,
+	SuccessfullyUnlocked,
+	AlreadyUnlocked
+}

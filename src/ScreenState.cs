@@ -1,0 +1,8 @@
+public enum ScreenState
+{
+	Disabled,
+	TransitionOn,
+	Active,
+	TransitionOff,
+	Hidden
+}

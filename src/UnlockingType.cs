@@ -1,0 +1,6 @@
+public enum UnlockingType
+{
+	Level,
+	Level_UnlockCamp,
+	Code
+}
