@@ -22,7 +22,7 @@ namespace UnityEngine
             catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
         }
 
-        internal static Object Clone(Object src)
+        internal static Object Clone(Object src, bool asset = false)
         {
             if (!src) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -35,18 +35,18 @@ namespace UnityEngine
                 return o;
             }
             var objs = new List<GameObject>();
-            Make(root.tr, map, objs);
+            Make(root.tr, map, objs, asset);
             foreach (KeyValuePair<object, object> pair in map.ToArray()) CopyFields(pair.Key, pair.Value, map);
             GameObject copy = objs[0];
             copy.tr.par = null;
             copy.nm = root.nm + "(Clone)";
-            foreach (GameObject g in objs) PlayerLoop.Added(g);
+            if (!asset) foreach (GameObject g in objs) PlayerLoop.Added(g);
             return (Object)map[src];
         }
 
-        static void Make(Transform t, Dictionary<object, object> map, List<GameObject> objs)
+        static void Make(Transform t, Dictionary<object, object> map, List<GameObject> objs, bool asset)
         {
-            var g = new GameObject(t.go.nm, false);
+            var g = new GameObject(t.go.nm, asset);
             objs.Add(g);
             map[t.go] = g;
             map[t] = g.tr;
@@ -57,7 +57,7 @@ namespace UnityEngine
                     k.go = g;
                     map[c] = k;
                 }
-            foreach (Transform k in t.kids) Make(k, map, objs);
+            foreach (Transform k in t.kids) Make(k, map, objs, asset);
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)

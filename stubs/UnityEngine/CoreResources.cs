@@ -113,6 +113,7 @@ namespace UnityEngine
             var stack = new List<GameObject>();
             var sets = new List<(Object target, string args, int line)>();
             var added = new HashSet<Component>();
+            var included = new HashSet<GameObject>();
             for (int i = 0; i < lines.Length; i++)
             {
                 string raw = lines[i].TrimEnd(), text = raw.Trim();
@@ -132,8 +133,16 @@ namespace UnityEngine
                 else
                 {
                     if (depth > stack.Count || (depth == 0 && stack.Count > 0)) throw new FormatException(where + "bad indentation");
-                    var g = new GameObject(text, true);
-                    if (depth > 0) g.tr.Attach(stack[depth - 1].tr);
+                    // "Name : View" makes the object a copy of another view; lines below it set or add to the copy.
+                    int include = text.IndexOf(" : ", StringComparison.Ordinal);
+                    Transform same = depth > 0 && included.Contains(stack[depth - 1]) ? stack[depth - 1].tr.kids.FirstOrDefault(k => k.go.nm == text) : null;
+                    GameObject g = same != null ? same.go : include > 0 ? (GameObject)Cloner.Clone(Resources.View(text.Substring(include + 3)) ?? throw new FormatException(where + "no view " + text.Substring(include + 3)), true) : new GameObject(text, true);
+                    if (include > 0)
+                    {
+                        g.nm = text.Substring(0, include);
+                        foreach (Transform t in g.GetComponentsInChildren<Transform>(true)) included.Add(t.go);
+                    }
+                    if (depth > 0 && same == null) g.tr.Attach(stack[depth - 1].tr);
                     stack.RemoveRange(depth, stack.Count - depth);
                     stack.Add(g);
                 }
