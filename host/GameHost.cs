@@ -21,8 +21,14 @@ namespace Host
 		public static string Start()
 		{
 			PlayerLoop.Reset();
+			// A new start is a new process: no race scene is loaded.
+			Loader.sInGameScene = false;
 			PlayerLoop.SceneBuilders[Loader.MENU_SCENE] = MenuScene.Build;
 			PlayerLoop.LoadScene(Loader.MENU_SCENE);
+			// The menu's objects keep themselves across loads (GameCore keeps itself and the UI root):
+			// coming back from a race, loading the menu scene only drops the race's objects.
+			PlayerLoop.SceneBuilders[Loader.MENU_SCENE] = () => { };
+			RaceScene.Register();
 			Settle();
 			return Show();
 		}
@@ -36,7 +42,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Runs frames until no screen is moving in or out (30 s at the most).
+		/// Runs frames until no screen is moving in or out and no panel is springing (30 s at the most).
 		/// </summary>
 		public static void Settle()
 		{
@@ -45,6 +51,8 @@ namespace Host
 				PlayerLoop.Step(FRAME);
 				if (i >= 2 && !Moving())
 				{
+					// One frame more: the top bar takes its screen's input state in its own Update.
+					PlayerLoop.Step(FRAME);
 					return;
 				}
 			}
@@ -58,7 +66,8 @@ namespace Host
 			}
 			ScreenBase[] screens = ScreenManager.Instance.Screens;
 			return screens.Length == 0 || ScreenManager.Instance.ForceBlack
-				|| screens.Any(s => s.IsExiting || s.ScreenState != ScreenState.Active && s.ScreenState != ScreenState.Hidden);
+				|| screens.Any(s => s.IsExiting || s.ScreenState != ScreenState.Active && s.ScreenState != ScreenState.Hidden)
+				|| PlayerLoop.AllObjects.Any(g => g.active && g.GetComponent<SpringPanel>() != null && g.GetComponent<SpringPanel>().enabled);
 		}
 
 		/// <summary>
@@ -95,14 +104,8 @@ namespace Host
 					{
 						return "nothing to drag at " + parts[0] + "\n";
 					}
-					Vector2 delta = new Vector2(Number(parts[1]), Number(parts[2]));
-					UICamera.Press(go);
-					PlayerLoop.Step(FRAME);
-					for (int i = 1; i <= 5; i++)
-					{
-						UICamera.Drag(go, delta / 5f);
-						PlayerLoop.Step(FRAME);
-					}
+					Drag(go, new Vector2(Number(parts[1]), Number(parts[2])));
+					UICamera.Release(go, false);
 					break;
 				}
 				case "drop":
@@ -114,8 +117,12 @@ namespace Host
 					{
 						return "drop needs two objects: drop PATH ONTO\n";
 					}
+					Camera camera = NGUITools.FindCameraForLayer(MenuScene.UI_LAYER);
+					Drag(dragged, camera == null ? Vector2.zero : (Vector2)(camera.WorldToScreenPoint(onto.transform.position) - camera.WorldToScreenPoint(dragged.transform.position)));
 					UICamera.Drop(dragged, onto);
 					UICamera.Release(dragged, false);
+					// Time for what was dropped to land.
+					Frames(0.5f);
 					break;
 				}
 				case "type":
@@ -162,6 +169,20 @@ namespace Host
 			}
 			Settle();
 			return Show() + EndIfQuit();
+		}
+
+		/// <summary>
+		/// A finger goes down on the object and moves by delta screen pixels in five steps.
+		/// </summary>
+		private static void Drag(GameObject _go, Vector2 _delta)
+		{
+			UICamera.Press(_go);
+			PlayerLoop.Step(FRAME);
+			for (int i = 1; i <= 5; i++)
+			{
+				UICamera.Drag(_go, _delta / 5f);
+				PlayerLoop.Step(FRAME);
+			}
 		}
 
 		/// <summary>
@@ -242,7 +263,7 @@ namespace Host
 
 		private static void Describe(Transform _t, StringBuilder _text)
 		{
-			if (_t.gameObject.active)
+			if (_t.gameObject.active && !Clipped(_t))
 			{
 				foreach (UILabel label in _t.GetComponents<UILabel>())
 				{
@@ -267,6 +288,20 @@ namespace Host
 			{
 				Describe(child, _text);
 			}
+		}
+
+		/// <summary>
+		/// Outside the clip window of its panel, where NGUI does not draw it.
+		/// </summary>
+		private static bool Clipped(Transform _t)
+		{
+			UIPanel panel = NGUITools.FindInParents<UIPanel>(_t.gameObject);
+			if (panel == null || panel.clipRange.z <= 0f || panel.clipRange.w <= 0f)
+			{
+				return false;
+			}
+			Vector3 p = panel.transform.InverseTransformPoint(_t.position);
+			return Mathf.Abs(p.x - panel.clipRange.x) > panel.clipRange.z / 2f || Mathf.Abs(p.y - panel.clipRange.y) > panel.clipRange.w / 2f;
 		}
 
 		public static string PathOf(Transform _t)

@@ -20,7 +20,9 @@ namespace Host
 		/// </summary>
 		public static readonly string[] SCREENS =
 		{
-			"BlankScreen", "MainMenuScreen", "MessageScreen"
+			"BlankScreen", "MainMenuScreen", "MessageScreen", "OptionsScreen", "LegalScreen", "ImprintScreen", "CreditsScreen",
+			"CheatsScreen", "StatisticsScreen", "CodeScreen", "RallyOverviewScreen", "RallySelectionScreen", "SelectPacenoteScreen",
+			"CommandTutorialScreen", "ResultsScreen", "LoadingScreen", "GamePlayScreen", "PauseScreen", "FromGameScreen"
 		};
 
 		public static void Build()
@@ -56,6 +58,8 @@ namespace Host
 			topBar.transform.parent = uiRoot.transform;
 			SetLayer(topBar.transform, UI_LAYER);
 
+			BackgroundObjects();
+
 			GameObject screens = Obj("ScreenManager", uiRoot);
 			Add<ScreenManager>(screens, s =>
 			{
@@ -66,19 +70,36 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The rally overview's 3D map outside the UI: holders for its banners, track and checkpoints,
+		/// and the camera looking down on them.
+		/// </summary>
+		private static void BackgroundObjects()
+		{
+			GameObject root = Obj("GUIBackgroundObjects", null);
+			Obj("Banners", root);
+			Obj("Track", root);
+			Obj("Checkpoints", root);
+			GameObject camera = Obj("BackgroundCamera", root);
+			Add<Camera>(camera, c => { c.orthographic = true; c.orthographicSize = 1525f; c.cullingMask = 1 << MAP_LAYER; });
+			Add<PacenotesTrackCamera>(camera, p => p.gradientMaterial = new Material((Shader)null));
+		}
+
+		/// <summary>
 		/// The audio toolkit's categories and items as the scene's AudioController holds them; the
 		/// clips are blank placeholders with a length.
 		/// </summary>
 		private static AudioCategory[] Audio()
 		{
-			return new[]
-			{
-				Category("Music", 120f, "Menu", "Ingame"),
-				Category("SoundFX", 0.5f, "confirm", "cancel", "select", "swipe", "levelup", "experience", "uiswitch",
+			AudioCategory sounds = Category("SoundFX", 0.5f, "confirm", "cancel", "select", "swipe", "levelup", "experience", "uiswitch",
 					"item_activate", "item_deactivate", "card_activate_energylow", "card_activate_false", "card_activate_ok",
 					"card_activate_good", "card_activate_perfect", "combo_made", "countdown_yellow", "countdown_green", "crowd",
-					"voice_3_en")
-			};
+					"voice_3_en", "car_start", "car_backfire", "car_motor", "car_surface", "car_drift");
+			// The car's motor, rolling and drifting sounds last a whole race.
+			foreach (AudioItem item in sounds.AudioItems.Where(i => i.Name is "car_motor" or "car_surface" or "car_drift"))
+			{
+				item.subItems[0].Clip = new AudioClip(item.Name, 600f);
+			}
+			return new[] { Category("Music", 120f, "Menu", "Ingame"), sounds };
 		}
 
 		private static AudioCategory Category(string _name, float _length, params string[] _items)

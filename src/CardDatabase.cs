@@ -306,9 +306,9 @@ public sealed class CardDatabase : DataBase<CardData>
         List<CardData> validateCards = new List<CardData>();
         List<CardShape> validateCardShapes = null;
 
-        // Giving any shape filter, even an empty one, forces _addNonSpecials to false, so a shape
-        // search only ever returns special cards.
-        if (!ReferenceEquals(_cardShapeFilter, null))
+        // A shape filter with shapes in it forces _addNonSpecials to false, so a shape search only
+        // ever returns special cards; an empty one filters nothing.
+        if (!ReferenceEquals(_cardShapeFilter, null) && _cardShapeFilter.Count > 0)
         {
             // The filter is copied into a new list, so later changes to the caller's list do not
             // affect this call.

@@ -190,6 +190,7 @@ public class GameCore : MonoBehaviour
 
         if (_pause)
 		{
+			CommunicationManager.Instance.SaveGame();
 			FlurryEventTracker.Instance.EndSession();
         }
 		else

@@ -226,8 +226,16 @@ public class MainMenuScreen : ScreenBase
         // Back on the main menu asks to quit the app instead of navigating back.
         MessageScreen msg = ScreenManager.Instance.OpenScreen("MessageScreen") as MessageScreen;
         msg.Init("APPLICATION_Quit_Confirm", "APPLICATION_Quit", true);
-        // The handler is added after Init, so a popup opened here always has this listener.
+        // The handlers are added after Init and removed on cancel, so later popups do not quit.
         msg.Confirmed += this.HandleMsgConfirmed;
+        msg.Canceled += this.HandleMsgCanceled;
+    }
+
+    void HandleMsgCanceled (object sender, EventArgs e)
+    {
+        MessageScreen msg = (MessageScreen)sender;
+        msg.Confirmed -= this.HandleMsgConfirmed;
+        msg.Canceled -= this.HandleMsgCanceled;
     }
 
 

@@ -1391,13 +1391,6 @@ public class RallyOverviewScreen : ScreenBase
                                 mCameraScript.JumpToPosition(mCamera.transform.position - lMoveTo);
                                 mLastTouchPos = lCurrentPos;
                                 mDraggingTrackMap = true;
-                                // A move that still scores under the click limit sets timing to
-                                // -1, which stops this branch from panning further until the next
-                                // press.
-                                if (mTimeDragging < MAX_TIME_FOR_CLICK)
-                                {
-                                    mTimeDragging = -1.0f;
-                                }
                             }
                         }
                     }

@@ -148,6 +148,8 @@ public class RallySelectionScreen : ScreenBase {
 
 	public override void Close() {
 		base.Close();
+		// The screen stops updating here, so a lock from a track click is released now.
+		LockInput(false);
 
 		if(TutorialManager.Instance.IngameTutorialInProgress) {
 			FlurryEventTracker.Instance.SendStartRallyEvent("Tutorial");

@@ -138,7 +138,7 @@ public class ResultsScreen : ScreenBase {
 		mAverageSpeed.Init(AVERAGE_SPEED_DURATION);
 
 		uint gainedXP = (uint) (Mathf.RoundToInt(GameSessionManager.SessionData.GainedXP));
-		if(GameProgressManager.Instance.CurrentLevel >= 3) {
+		if(GameProgressManager.Instance.CurrentLevel >= 5) {
 			uint extraXP = 9 * (GameProgressManager.Instance.CurrentLevel - 5 + 1);
 			gainedXP += extraXP;
 		}

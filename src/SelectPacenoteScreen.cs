@@ -123,15 +123,16 @@ public class SelectPacenoteScreen : ScreenBase
 	}
 
 	/// <summary>
-	/// Must be called before Open, because SetInitialFilters reads the track, slot and terrain
-	/// filters stored here. A tutorial request is consumed once, by the next SetInitialFilters.
+	/// Must be called before Open, because SetInitialFilters reads the track, slot, shape and
+	/// terrain filters stored here. The shape (the tutorial's, else the selected section's) is
+	/// consumed once, by the next SetInitialFilters.
 	/// </summary>
 	public void InitValues(uint _cardPos, TrackType _track, CardShape? _shape, List<TerrainType> _terrainFilters, bool _comingFromRallyOverview, bool _tutorialDisplay)
 	{
 		mCardPosition = _cardPos;
 		mCurrentTrack = _track;
 		mTerrainFilters = _terrainFilters;
-		mTutorialShape = null;
+		mTutorialShape = _shape;
 
 		if (_comingFromRallyOverview)
 		{
@@ -176,12 +177,12 @@ public class SelectPacenoteScreen : ScreenBase
 	{
 		List<CardShape> filterShapeList = new List<CardShape>();
 
-		// The tutorial shape applies only to the first filter setup after InitValues, because it
+		// The preset shape applies only to the first filter setup after InitValues, because it
 		// is cleared here.
 		if (mTutorialShape != null)
 		{
 			filterShapeList.Add((CardShape)mTutorialShape);
-			mFilterHtbsm.SetToggled(true, false);
+			GetShapeFilter((CardShape)mTutorialShape).SetToggled(true, false);
 			mTutorialShape = null;
 		}
 
@@ -232,6 +233,22 @@ public class SelectPacenoteScreen : ScreenBase
 		skipInIndexList.RemoveAt((int)mCardPosition);
 
 		mPacenotesHandler.SelectFilters(filterShapeList, mTerrainFilters, true, skipInIndexList);
+	}
+
+	/// <summary>
+	/// The filter toggle of a checkpoint shape.
+	/// </summary>
+	private UIToggleButtonScreenMessage GetShapeFilter(CardShape _shape)
+	{
+		string letter = "H";
+		switch (_shape)
+		{
+			case CardShape.SpecialStraight: letter = "F"; break;
+			case CardShape.SShapedCurve: letter = "S"; break;
+			case CardShape.UShapedCurve: letter = "U"; break;
+			case CardShape.WideCurve: letter = "W"; break;
+		}
+		return GameObject.Find("ShapeFilters/Filter" + letter).GetComponent<UIToggleButtonScreenMessage>();
 	}
 
 	protected override void AnimateTransition(bool _transitionOn, bool _firstFrame, bool _lastFrame)
@@ -376,14 +393,12 @@ public class SelectPacenoteScreen : ScreenBase
 
 	#region OnFilterToggled
 
-	/// <summary>
-	/// Unlike the other filter handlers, this one does not call AfterFilterChange.
-	/// </summary>
 	private void OnFilterHToggled(GameObject _sender)
 	{
 		UIToggleButtonScreenMessage tbsm = _sender.GetComponent<UIToggleButtonScreenMessage>();
 
 		mPacenotesHandler.SelectShapeFilter(CardShape.NarrowCurve, tbsm.Toggled);
+		AfterFilterChange();
 	}
 
 	private void OnFilterSToggled(GameObject _sender)

@@ -310,9 +310,11 @@ public class TopBar : MonoBehaviour
 			if (cards[card] == -1)
             {
             	// Handlers are added per prompt and removed in both StartRally and
-            	// CancelStartRally, so repeated prompts do not stack subscriptions.
+            	// CancelStartRally; answered at close, a prompt closed any other way cancels, so
+            	// they never outlive it.
             	mMessageScreen = (MessageScreen) ScreenManager.Instance.OpenScreen("MessageScreen");
 				mMessageScreen.Init("START_RACE_UNPICKED_CARDS", "START_RACE_UNPICKED_CARDS_ACCEPT", "START_RACE_UNPICKED_CARDS_CANCEL");
+				mMessageScreen.CallAfterClose = true;
 				mMessageScreen.Confirmed +=  StartRally;
             	mMessageScreen.Canceled +=  CancelStartRally;
             	return;

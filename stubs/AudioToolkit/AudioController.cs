@@ -170,6 +170,7 @@ public class AudioObject : MonoBehaviour
     public bool isMusic;
     float mTime;
     float mLast = -1f;
+    bool mPaused;
 
     /// <summary>Seconds into the clip.</summary>
     public float audioTime
@@ -197,10 +198,17 @@ public class AudioObject : MonoBehaviour
         if (this != null) Destroy(gameObject);
     }
 
+    /// <summary>Nothing is heard here, so a fade-out ends at once.</summary>
+    public void Stop(float fadeOutLength) { Stop(); }
+
+    /// <summary>A paused item keeps its place in the clip until Unpause.</summary>
+    public void Pause() { mPaused = true; }
+    public void Unpause() { mPaused = false; }
+
     internal override void EngineUpdate()
     {
         float now = Time.realtimeSinceStartup;
-        float dt = mLast < 0f ? 0f : Mathf.Max(0f, now - mLast);
+        float dt = mLast < 0f || mPaused ? 0f : Mathf.Max(0f, now - mLast);
         mLast = now;
         if (delay > 0f) { delay -= dt; if (delay >= 0f) return; dt = -delay; delay = 0f; }
         mTime += dt;

@@ -199,7 +199,8 @@ public class UIDraggablePanel : IgnoreTimeScale
         Transform parent = transform.parent != null ? transform.parent : transform;
         Vector3 offset = Vector3.Scale(NGUITools.ScreenDeltaToLocal(parent, delta), scale);
         MoveRelative(offset);
-        currentMomentum = Vector3.Lerp(currentMomentum, offset * (momentumAmount * 0.02f), 0.5f);
+        // Momentum is in world units, as centring code compares it with world positions.
+        currentMomentum = Vector3.Lerp(currentMomentum, (parent.TransformPoint(offset) - parent.position) * (momentumAmount * 0.02f), 0.5f);
     }
 
     /// <summary>After release the remaining momentum carries the panel on and dies away.</summary>
@@ -210,7 +211,8 @@ public class UIDraggablePanel : IgnoreTimeScale
         if (currentMomentum.sqrMagnitude < 0.0001f) { currentMomentum = Vector3.zero; return; }
         Vector3 step = currentMomentum * Mathf.Min(1f, 9f * dt);
         currentMomentum -= step;
-        MoveRelative(step);
+        Transform parent = transform.parent != null ? transform.parent : transform;
+        MoveRelative(parent.InverseTransformPoint(parent.position + step));
     }
 }
 

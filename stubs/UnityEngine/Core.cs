@@ -143,18 +143,19 @@ namespace UnityEngine
                 Console.Error.WriteLine("SendMessage " + methodName + " has no receiver! (" + this + ")");
         }
 
-        // An active scene object by name, "a/b" (b whose parent is a) or "/root/b" path.
+        // An active scene object by name; by "a/b" (b whose parent is a) or "/root/b" path the first
+        // named object must be active and the rest are found as Transform.Find finds them.
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject g in PlayerLoop.scene)
             {
-                if (g.dead || !g.act) continue;
-                Transform t = g.tr;
+                if (g.dead) continue;
+                Transform t = g.tr, top = null;
                 int i = parts.Length - 1;
-                while (i >= 0 && t != null && t.go.nm == parts[i]) { t = t.par; i--; }
-                if (i < 0 && (!rooted || t == null)) return g;
+                while (i >= 0 && t != null && t.go.nm == parts[i]) { top = t; t = t.par; i--; }
+                if (i < 0 && (!rooted || t == null) && top.go.act) return g;
             }
             return null;
         }

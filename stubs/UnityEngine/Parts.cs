@@ -76,6 +76,9 @@ namespace UnityEngine
 
     public class Projector : Behaviour { }
 
+    // The glow around a light; looked up by its type name.
+    public class Halo : Behaviour { }
+
     public class Renderer : Component
     {
         public bool enabled = true;
@@ -88,7 +91,14 @@ namespace UnityEngine
             set { mats = value; }
         }
 
-        public Material material { get => materials[0]; set => materials[0] = value; }
+        bool shared;
+
+        // As in Unity, the first read after a material is set gives this renderer its own copy.
+        public Material material
+        {
+            get { if (shared) { materials[0] = new Material(materials[0]); shared = false; } return materials[0]; }
+            set { materials[0] = value; shared = true; }
+        }
 
         // A unit cube scaled and turned as the object.
         public Bounds bounds

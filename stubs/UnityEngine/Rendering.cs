@@ -22,6 +22,13 @@ namespace UnityEngine
 
         public Material() { }
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        internal Material(Material source) : this(source.shader)
+        {
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            foreach (var f in source.floats) floats[f.Key] = f.Value;
+        }
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
         public bool SetPass(int pass) => true;
