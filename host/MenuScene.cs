@@ -22,7 +22,7 @@ namespace Host
 		{
 			"BlankScreen", "MainMenuScreen", "MessageScreen", "OptionsScreen", "LegalScreen", "ImprintScreen", "CreditsScreen",
 			"CheatsScreen", "StatisticsScreen", "CodeScreen", "RallyOverviewScreen", "RallySelectionScreen", "SelectPacenoteScreen",
-			"CommandTutorialScreen", "ResultsScreen", "LoadingScreen", "GamePlayScreen", "PauseScreen", "FromGameScreen"
+			"CommandTutorialScreen", "TutorialPopupScreen", "ResultsScreen", "LoadingScreen", "GamePlayScreen", "PauseScreen", "FromGameScreen"
 		};
 
 		public static void Build()
@@ -75,7 +75,9 @@ namespace Host
 		/// </summary>
 		private static void BackgroundObjects()
 		{
-			GameObject root = Obj("GUIBackgroundObjects", null);
+			// Under GameCore, which keeps itself across the race's load: the overview keeps the camera
+			// it found at its Awake.
+			GameObject root = Obj("GUIBackgroundObjects", GameObject.Find("GameCore"));
 			Obj("Banners", root);
 			Obj("Track", root);
 			Obj("Checkpoints", root);

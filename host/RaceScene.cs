@@ -7,10 +7,9 @@ namespace Host
 {
 	/// <summary>
 	/// Builds a race scene as the track's scene holds it: the World with the track, card and terrain
-	/// controllers, the session manager, the AITrack with race points laid out on the ground from
-	/// the track's own checkpoint data (a lead-in, the start, each checkpoint, the finish and two
-	/// points beyond it), the checkpoints, a placeholder car with its wheels, lights and effects, the
-	/// cameras and the skid marks. Awake runs once the scene is built, in creation order.
+	/// controllers, the session manager, the AITrack with race points on the ground laid out from the
+	/// track's own checkpoint data, the checkpoints, a placeholder car with its wheels, lights and
+	/// effects, the cameras and the skid marks. Awake runs once the scene is built, in creation order.
 	/// </summary>
 	public static class RaceScene
 	{
@@ -207,7 +206,7 @@ namespace Host
 			return Add<Car>(carObject, c =>
 			{
 				c.TimeScale = 1f;
-				c.TopSpeed = 130f;
+				c.TopSpeed = 120f;
 				c.NumberOfGears = 5;
 				c.MaximumTurn = 40;
 				c.MinimumTurn = 20;

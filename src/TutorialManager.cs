@@ -820,12 +820,13 @@ public class TutorialManager : MonoBehaviour
 
 
   /// <summary>
-  /// On close, finds the pacenote button by this exact object name and toggles it on. The name must
-  /// match the button in the scene.
+  /// On close, marks the pacenote welcome shown, finds the pacenote button by this exact object
+  /// name and toggles it on. The name must match the button in the scene.
   /// </summary>
   private void HandlePacenoteSelected(object sender, EventArgs e)
   {
     (sender as TutorialPopupScreen).Closed -= HandlePacenoteSelected;
+    mSelectPacenotWelcomeShown = true;
     GameObject button = GameObject.Find("000000000");
     button.GetComponent<UIToggleButtonScreenMessage>().SetToggled(true, true);
   }
