@@ -37,14 +37,13 @@ public class TrackController : MonoBehaviour
 
 		TrackValues values = World.Inst.CarDriveInfo.TrackValues;
 		float progress = CurrentTrack.BinarySearchGetSplineClosestPosition(World.Inst.Car.CurrentPosition, mRacePoint);
-		int previousRacePoint = CurrentTrack.GetPreviousRacePointIndex(progress);
-		mRacePoint = previousRacePoint;
+		mRacePoint = CurrentTrack.GetPreviousRacePointIndex(progress);
 
 		values.CurrentCarProgress = progress;
-		CurrentTrack.GetSpeedAndHandbrake(progress, previousRacePoint, out values.SpeedFactor, out values.AccelerationFactor,
+		CurrentTrack.GetSpeedAndHandbrake(progress, mRacePoint, out values.SpeedFactor, out values.AccelerationFactor,
 		                                  out values.SteerFactor, out values.GripFactor, out values.HandbrakeEnabled);
-		values.CarTarget = CurrentTrack.StepInSpline(progress, CarTargetDistance, previousRacePoint);
-		values.CameraTarget = CurrentTrack.StepInSpline(progress, CameraAnimation.Instance.STEP_CAMERA_FORWARD_DISTANCE, previousRacePoint);
+		values.CarTarget = CurrentTrack.StepInSpline(progress, CarTargetDistance, mRacePoint);
+		values.CameraTarget = CurrentTrack.StepInSpline(progress, CameraAnimation.Instance.STEP_CAMERA_FORWARD_DISTANCE, mRacePoint);
 
 		TerrainType terrain = CurrentTrack.GetTrackTerrain(progress);
 		if (terrain != TerrainController.GetCurrentTerrain())
@@ -53,7 +52,7 @@ public class TrackController : MonoBehaviour
 		}
 
 		// On the last stretch before the finish the chase camera closes in behind the car.
-		if (!mEndZoomTriggered && previousRacePoint == CurrentTrack.m_endPoint - 1)
+		if (!mEndZoomTriggered && mRacePoint == CurrentTrack.m_endPoint - 1)
 		{
 			mEndZoomTriggered = true;
 			CameraAnimation.Instance.TriggerEndZoom();
