@@ -95,7 +95,9 @@ namespace Host
 			AudioCategory sounds = Category("SoundFX", 0.5f, "confirm", "cancel", "select", "swipe", "levelup", "experience", "uiswitch",
 					"item_activate", "item_deactivate", "card_activate_energylow", "card_activate_false", "card_activate_ok",
 					"card_activate_good", "card_activate_perfect", "combo_made", "countdown_yellow", "countdown_green", "crowd",
-					"voice_3_en", "car_start", "car_backfire", "car_motor", "car_surface", "car_drift");
+					"voice_3_en", "voice_1_en", "voice_2_en", "voice_4_en", "voice_5_en", "voice_6_en", "voice_straight_en",
+					"voice_hairpin_en", "voice_left_en", "voice_right_en", "voice_good_en", "voice_perfect_en", "car_start",
+					"car_backfire", "car_motor", "car_surface", "car_drift");
 			// The car's motor, rolling and drifting sounds last a whole race.
 			foreach (AudioItem item in sounds.AudioItems.Where(i => i.Name is "car_motor" or "car_surface" or "car_drift"))
 			{

@@ -199,6 +199,7 @@ namespace Host
 			Add<ParticleSystem>(Obj(ParticleSystemType.RearWheelsDust.ToString(), particles));
 			Add<TrailRenderer>(Obj("BoostTrailL", particles), t => t.enabled = false);
 			Add<TrailRenderer>(Obj("BoostTrailR", particles), t => t.enabled = false);
+			Add<TrailRenderer>(Obj("Trails", particles), t => t.enabled = false);
 
 			Transform[] front = { Wheel(carObject, "wheel_FL", -0.8f, 1.3f), Wheel(carObject, "wheel_FR", 0.8f, 1.3f) };
 			Transform[] rear = { Wheel(carObject, "wheel_RL", -0.8f, -1.2f), Wheel(carObject, "wheel_RR", 0.8f, -1.2f) };

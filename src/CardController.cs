@@ -585,7 +585,7 @@ public class CardController : MonoBehaviour
 
         // In the debug modes, evaluate is preset and is never Outside, so they are always ignored
         // before the first tutorial checkpoint.
-        if(TutorialManager.Instance.BeforeFirstCheckpoint == true && evaluate != Checkpoint.PositionTiming.Outside)
+        if(TutorialManager.Instance.IngameTutorialInProgress && TutorialManager.Instance.BeforeFirstCheckpoint == true && evaluate != Checkpoint.PositionTiming.Outside)
         {
             // Before the first tutorial checkpoint, a card played in range is not recorded. No
             // energy or XP is granted and no car state changes. The energy cost was already
@@ -744,6 +744,7 @@ public class CardController : MonoBehaviour
 						xpGain = XpGainPerCheckPoint*XP_BONUS_GOOD;
 						AudioController.Play("card_activate_ok", AudioHolder.AudioHolderTransform);
                         GamePlayScreen.Instance.NotifyCardPlayed(CardPlayedNotificatonType.Bad, _cardValue);
+                        TutorialManager.Instance.TriggerIngameState(TutorialManager.InGameTutorialState.BadTiming, mCurrentCheckpoint.gameObject.name);
 						PlayCurveShapeSound(Checkpoint.PositionTiming.Good);
                     }
                     else
@@ -795,6 +796,11 @@ public class CardController : MonoBehaviour
         // The timing stored here is the evaluated one, after Outside has been mapped to Good.
         checkPointInfo.Timing = evaluate;
         GameSessionManager.SessionData.CheckpointPerformance.Add(checkPointInfo);
+        // The tutorial's next hint follows the fourth checkpoint cleared or missed.
+        if (GameSessionManager.SessionData.CheckpointPerformance.Count == 4)
+        {
+            TutorialManager.Instance.TriggerIngameState(TutorialManager.InGameTutorialState.AfterFourthCP, null);
+        }
 		return false;
     }
 
@@ -870,6 +876,12 @@ public class CardController : MonoBehaviour
                         if(CheckPointGameplay == CheckpointGameplayType.Card_Based)
                         GamePlayScreen.Instance.NotifyCardPlayed(CardPlayedNotificatonType.CheckpointMissed);
                     }
+                }
+                // The tutorial stops the car at the first checkpoint's perfect point for its
+                // first card; plays before it are ignored in PlayCardEvent.
+                else if (timing == Checkpoint.PositionTiming.Perfect && TutorialManager.Instance.BeforeFirstCheckpoint)
+                {
+                    TutorialManager.Instance.TriggerIngameState(TutorialManager.InGameTutorialState.FirstCP, null);
                 }
             }
             

@@ -82,6 +82,6 @@ public class CheckpointController : MonoBehaviour
 		
 		Delegate[] delegates = handler.GetInvocationList();
 		for (int i = 0; i < delegates.Length; ++i)
-			handler -= (EventHandler<EventArgs>)delegates[i];
+			CheckpointCleared -= (EventHandler<EventArgs>)delegates[i];
 	}
 }

@@ -756,6 +756,9 @@ public class GamePlayScreen : ScreenBase {
         // Loads the CardController's Cards and its current Checkpoint's CardType for the buttons when
         // the GamePlayScreen becomes visible.
         UpdatePlayCardButtons(World.Inst.CardController.NextCheckpoint);
+
+        // The tutorial race starts its hints once the card buttons they point at exist.
+        TutorialManager.Instance.Initialize();
     }
 
 
@@ -763,6 +766,16 @@ public class GamePlayScreen : ScreenBase {
     /// Notifies a checkpoint has been cleared.
     /// </summary>
     public void NotifyCheckpointCleared(bool _noCardPlayed) {
+
+        // The car's checkpoint trails show after a checkpoint cleared with a card.
+        CheckpointController.Instance.RegisterCheckpointCleared(!_noCardPlayed);
+
+        // Until the start lights are gone no notice is shown, whose end would move the shapes and
+        // the buttons on to the next checkpoint.
+        if(!mLightSequenceIsFinished) {
+            mUpcomingTrackHandler.NextShape();
+            UpdatePlayCardButtons(mUpcomingTrackHandler.NextCheckpointForButtons);
+        }
 
         mEnergyHandler.NotifyEnergyChange();
 
@@ -823,7 +836,9 @@ public class GamePlayScreen : ScreenBase {
         mUpcomingTrackHandler.SetShapeColorDependingOnTiming(_type);
 
         // Enable respective cardPlayedNotification
-        mCardPlayedNotificationHandler.ShowCardNotification(_type, !(mLastCardPlayedType == _type), _cardValue);
+        // A checkpoint missed during "not enough energy" is recorded without being shown, so its
+        // text is always set anew.
+        mCardPlayedNotificationHandler.ShowCardNotification(_type, !(mLastCardPlayedType == _type) || _type == CardPlayedNotificatonType.CheckpointMissed, _cardValue);
 
         // Show energy notification longer
         if(_type == CardPlayedNotificatonType.NotEnoughEnergy) {

@@ -67,6 +67,9 @@ public class MainMenuScreen : ScreenBase
         if(TutorialManager.Instance.IngameTutorialInProgress)
         {
             FlurryEventTracker.Instance.SendStartRallyEvent("Tutorial");
+            // The tutorial's deck as rally selection sets it: its hints point at the special card.
+            GameProgressManager.Instance.GetSelectedCards(TrackType.Monaco);
+            GameProgressManager.Instance.SelectCard(TrackType.Monaco, 1000, 2);
             Loader.StartLoadingGameScene(TrackType.Monaco);
             TransitionOff = TransitionType.Left;
             TopBar.Instance.Hide();

@@ -415,8 +415,8 @@ public class TutorialManager : MonoBehaviour
           mLastInGameState = mCurrentInGameState;
           mCurrentInGameState = InGameTutorialState.Idle;
           mNextInGameState = InGameTutorialState.Idle;
-          // Reloads the timer even though Idle is queued next; only a later FirstCP visit reads
-          // this value again.
+          // Reloads the timer even though Idle is queued next; AfterFourthCP counts it down once
+          // triggered.
           mTimer = AFTER_FIRST_CP_TIME;
         }
         break;
