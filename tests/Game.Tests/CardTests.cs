@@ -30,14 +30,8 @@ namespace Game.Tests
 		/// </summary>
 		private void StartRace(TrackType _track, int _thirdCard)
 		{
-			Start();
+			StartAsPlayer(150);
 			GameProgressManager progress = GameProgressManager.Instance;
-			TutorialProgress tutorial = progress.CurrentTutorialProgress;
-			tutorial.IngameTutorialFinished = tutorial.MenuTutorialFinished = true;
-			tutorial.RallyOverviewSwedenSelectedShown = tutorial.RallyOverviewSecondCardSlotShown = true;
-			uint level;
-			progress.TryLevelUp(150, out level);
-			progress.LastLevelEnteringRSS = progress.LastLevelEnteringROS = (int)progress.CurrentLevel;
 			progress.GetSelectedCards(_track);
 			progress.SelectCard(_track, _thirdCard, 2);
 			Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");

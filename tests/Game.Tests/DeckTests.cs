@@ -16,21 +16,6 @@ namespace Game.Tests
 		private const string START = "tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button";
 		private const string CONFIRM = "MessageScreen/Panel/ButtonConfirm";
 
-		/// <summary>
-		/// A player with the XP given who has finished the tutorial and seen its one-time hints.
-		/// </summary>
-		private void StartAsPlayer(uint _xp)
-		{
-			Start();
-			GameProgressManager progress = GameProgressManager.Instance;
-			TutorialProgress tutorial = progress.CurrentTutorialProgress;
-			tutorial.IngameTutorialFinished = tutorial.MenuTutorialFinished = true;
-			tutorial.RallyOverviewSwedenSelectedShown = tutorial.RallyOverviewSecondCardSlotShown = true;
-			uint level;
-			progress.TryLevelUp(_xp, out level);
-			progress.LastLevelEnteringRSS = progress.LastLevelEnteringROS = (int)progress.CurrentLevel;
-		}
-
 		private string OpenRallySelection()
 		{
 			return Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");

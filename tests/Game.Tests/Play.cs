@@ -26,6 +26,21 @@ namespace Game.Tests
 			return GameHost.Start();
 		}
 
+		/// <summary>
+		/// A player with the XP given who has finished the tutorial and seen its one-time hints.
+		/// </summary>
+		protected void StartAsPlayer(uint _xp)
+		{
+			Start();
+			GameProgressManager progress = GameProgressManager.Instance;
+			TutorialProgress tutorial = progress.CurrentTutorialProgress;
+			tutorial.IngameTutorialFinished = tutorial.MenuTutorialFinished = true;
+			tutorial.RallyOverviewSwedenSelectedShown = tutorial.RallyOverviewSecondCardSlotShown = true;
+			uint level;
+			progress.TryLevelUp(_xp, out level);
+			progress.LastLevelEnteringRSS = progress.LastLevelEnteringROS = (int)progress.CurrentLevel;
+		}
+
 		protected string Run(string _command)
 		{
 			return GameHost.Run(_command);

@@ -25,9 +25,7 @@ namespace Game.Tests
 
 		private string StartRace()
 		{
-			Start();
-			TutorialProgress tutorial = GameProgressManager.Instance.CurrentTutorialProgress;
-			tutorial.IngameTutorialFinished = tutorial.MenuTutorialFinished = true;
+			StartAsPlayer(0);
 			Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");
 			Tap("RallySelectionScreen/Panel/AnchorCenter/DraggablePanel/Grid/01/TrackCard");
 			Run("tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button");
