@@ -91,9 +91,9 @@ namespace Host
 					{
 						return "nothing to tap at " + rest + "\n";
 					}
-					UICamera.Press(go);
+					Finger(go, ScreenPoint(go), Vector2.zero, TouchPhase.Began);
 					PlayerLoop.Step(FRAME);
-					UICamera.Release(go, true);
+					Finger(go, ScreenPoint(go), Vector2.zero, TouchPhase.Ended, true);
 					break;
 				}
 				case "drag":
@@ -104,8 +104,7 @@ namespace Host
 					{
 						return "nothing to drag at " + parts[0] + "\n";
 					}
-					Drag(go, new Vector2(Number(parts[1]), Number(parts[2])));
-					UICamera.Release(go, false);
+					Finger(go, Drag(go, new Vector2(Number(parts[1]), Number(parts[2]))), Vector2.zero, TouchPhase.Ended);
 					break;
 				}
 				case "drop":
@@ -117,12 +116,22 @@ namespace Host
 					{
 						return "drop needs two objects: drop PATH ONTO\n";
 					}
-					Camera camera = NGUITools.FindCameraForLayer(MenuScene.UI_LAYER);
-					Drag(dragged, camera == null ? Vector2.zero : (Vector2)(camera.WorldToScreenPoint(onto.transform.position) - camera.WorldToScreenPoint(dragged.transform.position)));
+					Vector2 at = Drag(dragged, ScreenPoint(onto) - ScreenPoint(dragged));
 					UICamera.Drop(dragged, onto);
-					UICamera.Release(dragged, false);
+					Finger(dragged, at, Vector2.zero, TouchPhase.Ended);
 					// Time for what was dropped to land.
 					Frames(0.5f);
+					break;
+				}
+				case "pinch":
+				{
+					string[] parts = SplitLast(rest, 1);
+					GameObject go = Tappable(parts[0]);
+					if (go == null)
+					{
+						return "nothing to pinch at " + parts[0] + "\n";
+					}
+					Pinch(ScreenPoint(go), Number(parts[1]));
 					break;
 				}
 				case "type":
@@ -165,24 +174,94 @@ namespace Host
 					PlayerLoop.QuitRequested = true;
 					return Reports();
 				default:
-					return "unknown command " + verb + " (tap, drag, drop, type, key, wait, show, quit)\n";
+					return "unknown command " + verb + " (tap, drag, drop, pinch, type, key, wait, show, quit)\n";
 			}
 			Settle();
 			return Show() + EndIfQuit();
 		}
 
 		/// <summary>
-		/// A finger goes down on the object and moves by delta screen pixels in five steps.
+		/// A finger goes down on the object and moves by delta screen pixels in five steps; returns
+		/// where it is then.
 		/// </summary>
-		private static void Drag(GameObject _go, Vector2 _delta)
+		private static Vector2 Drag(GameObject _go, Vector2 _delta)
 		{
-			UICamera.Press(_go);
+			Vector2 at = ScreenPoint(_go);
+			Finger(_go, at, Vector2.zero, TouchPhase.Began);
 			PlayerLoop.Step(FRAME);
 			for (int i = 1; i <= 5; i++)
 			{
-				UICamera.Drag(_go, _delta / 5f);
+				at += _delta / 5f;
+				Finger(_go, at, _delta / 5f, TouchPhase.Moved);
 				PlayerLoop.Step(FRAME);
 			}
+			return at;
+		}
+
+		/// <summary>
+		/// The finger as the engine's Input sees it (touch 0, mouse button 0 and its position); on
+		/// an object of the UI, NGUI's camera also tells the object of the press, drag or release.
+		/// </summary>
+		private static void Finger(GameObject _go, Vector2 _at, Vector2 _delta, TouchPhase _phase, bool _click = false)
+		{
+			Input.mousePosition = _at;
+			Input.SetMouseButton(0, _phase != TouchPhase.Ended);
+			Input.SetTouches(new Touch(0, _at, _delta, _phase));
+			if (CameraFor(_go).GetComponent<UICamera>() == null)
+			{
+				return;
+			}
+			if (_phase == TouchPhase.Began)
+			{
+				UICamera.Press(_go);
+			}
+			else if (_phase == TouchPhase.Moved)
+			{
+				UICamera.Drag(_go, _delta);
+			}
+			else
+			{
+				UICamera.Release(_go, _click);
+			}
+		}
+
+		/// <summary>
+		/// Two fingers go down 200 pixels apart around the point and spread by the pixels given
+		/// (closing when negative) in five steps, then lift.
+		/// </summary>
+		private static void Pinch(Vector2 _at, float _pixels)
+		{
+			Vector2 half = new Vector2(100f, 0f), step = new Vector2(_pixels / 10f, 0f);
+			Input.mousePosition = _at - half;
+			Input.SetMouseButton(0, true);
+			Input.SetTouches(new Touch(0, _at - half, Vector2.zero, TouchPhase.Began), new Touch(1, _at + half, Vector2.zero, TouchPhase.Began));
+			PlayerLoop.Step(FRAME);
+			for (int i = 1; i <= 5; i++)
+			{
+				half += step;
+				Input.mousePosition = _at - half;
+				Input.SetTouches(new Touch(0, _at - half, -step, TouchPhase.Moved), new Touch(1, _at + half, step, TouchPhase.Moved));
+				PlayerLoop.Step(FRAME);
+			}
+			Input.SetMouseButton(0, false);
+			Input.SetTouches(new Touch(0, _at - half, Vector2.zero, TouchPhase.Ended), new Touch(1, _at + half, Vector2.zero, TouchPhase.Ended));
+		}
+
+		/// <summary>
+		/// Where the object is on the screen, through the camera that draws it.
+		/// </summary>
+		private static Vector2 ScreenPoint(GameObject _go)
+		{
+			return CameraFor(_go).WorldToScreenPoint(_go.transform.position);
+		}
+
+		/// <summary>
+		/// The UI's camera for the objects under the UI root (the views' objects carry no layer), else
+		/// the camera that draws the object's layer.
+		/// </summary>
+		private static Camera CameraFor(GameObject _go)
+		{
+			return NGUITools.FindCameraForLayer(NGUITools.FindInParents<UIRoot>(_go) != null ? MenuScene.UI_LAYER : _go.layer);
 		}
 
 		/// <summary>
@@ -233,7 +312,8 @@ namespace Host
 
 		/// <summary>
 		/// The open screens, top first, with their visible labels and sprites and the buttons that
-		/// can be tapped; then the top bar and what the game told the host.
+		/// can be tapped; the map under them, with its camera and the markers in its view; then the
+		/// top bar and what the game told the host.
 		/// </summary>
 		public static string Show()
 		{
@@ -244,6 +324,16 @@ namespace Host
 				{
 					text.Append("== ").Append(screen.Name).Append(" (").Append(screen.ScreenState).Append(")\n");
 					Describe(screen.transform, text);
+				}
+			}
+			Camera map = NGUITools.FindCameraForLayer(MenuScene.MAP_LAYER);
+			GameObject[] marks = PlayerLoop.AllObjects.Where(g => g.active && g.layer == MenuScene.MAP_LAYER && Tappable(PathOf(g.transform)) != null).ToArray();
+			if (map != null && marks.Length > 0)
+			{
+				text.AppendFormat(CultureInfo.InvariantCulture, "== Map (camera at {0:F0}, {1:F0}, size {2:F0})\n", map.transform.position.x, map.transform.position.z, map.orthographicSize);
+				foreach (GameObject mark in marks.Where(g => map.pixelRect.Contains(map.WorldToScreenPoint(g.transform.position))))
+				{
+					text.Append("  button ").Append(PathOf(mark.transform)).Append('\n');
 				}
 			}
 			if (TopBar.Instance != null && TopBar.Instance.gameObject.active)

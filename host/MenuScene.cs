@@ -82,7 +82,9 @@ namespace Host
 			Obj("Track", root);
 			Obj("Checkpoints", root);
 			GameObject camera = Obj("BackgroundCamera", root);
-			Add<Camera>(camera, c => { c.orthographic = true; c.orthographicSize = 1525f; c.cullingMask = 1 << MAP_LAYER; });
+			// It looks down from a height of 100 on the map markers laid 500 above the ground: its view
+			// starts above them.
+			Add<Camera>(camera, c => { c.orthographic = true; c.orthographicSize = 1525f; c.cullingMask = 1 << MAP_LAYER; c.nearClipPlane = -1000f; });
 			Add<PacenotesTrackCamera>(camera, p => p.gradientMaterial = new Material((Shader)null));
 		}
 

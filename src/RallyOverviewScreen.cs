@@ -1358,7 +1358,7 @@ public class RallyOverviewScreen : ScreenBase
                             // A release counts as a tap only if the press is still being timed
                             // (mTimeDragging not -1) and the accumulated time-plus-distance score
                             // is below MAX_TIME_FOR_CLICK.
-                            if ( mDraggingAllowed && mTimeDragging < MAX_TIME_FOR_CLICK)
+                            if ( mDraggingAllowed && mTimeDragging >= 0.0f && mTimeDragging < MAX_TIME_FOR_CLICK)
                             {                       
 
                                 Ray ray = mCamera.ScreenPointToRay(Input.mousePosition);

@@ -133,8 +133,10 @@ namespace UnityEngine
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
 
+        // After a frame a finger that went down or moved is held still, and one that lifted is gone.
         internal static void EndFrame()
         {
+            touches = Array.ConvertAll(Array.FindAll(touches, t => t.phase < TouchPhase.Ended), t => new Touch(t.fingerId, t.position, Vector2.zero, TouchPhase.Stationary));
             up = down;
             down = new HashSet<KeyCode>();
             Array.Clear(pressed);

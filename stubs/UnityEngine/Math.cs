@@ -383,7 +383,38 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // No physics scene: a ray never hits anything.
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default; return false; }
+        // The nearest enabled box collider on an active object that the ray meets, tested in the box's own space.
+        public static bool Raycast(Ray ray, out RaycastHit hit)
+        {
+            hit = default;
+            float best = float.PositiveInfinity;
+            foreach (GameObject go in PlayerLoop.AllObjects)
+            {
+                foreach (BoxCollider box in go.active ? go.GetComponents<BoxCollider>() : new BoxCollider[0])
+                {
+                    Vector3 o = box.transform.InverseTransformPoint(ray.origin), d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+                    Vector3 min = box.center - box.size * 0.5f, max = min + box.size;
+                    float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
+                    float near = 0f, far = best;
+                    for (int i = 0; i < 3 && box.enabled && near <= far; i++)
+                    {
+                        if (ds[i] == 0f)
+                        {
+                            if (os[i] < mins[i] || os[i] > maxs[i]) far = -1f;
+                            continue;
+                        }
+                        float a = (mins[i] - os[i]) / ds[i], b = (maxs[i] - os[i]) / ds[i];
+                        near = Math.Max(near, Math.Min(a, b));
+                        far = Math.Min(far, Math.Max(a, b));
+                    }
+                    if (box.enabled && near <= far)
+                    {
+                        best = near;
+                        hit = new RaycastHit { collider = box, point = ray.origin + ray.direction * near };
+                    }
+                }
+            }
+            return hit.collider != null;
+        }
     }
 }

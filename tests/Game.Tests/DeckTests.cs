@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,7 @@ namespace Game.Tests
 		private const string CARDS = PACENOTES + "AnimationCards/AnchorCenter/DraggablePanel/Grid/00000000";
 		private const string START = "tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button";
 		private const string CONFIRM = "MessageScreen/Panel/ButtonConfirm";
+		private const string MAP = "GameCore/GUIBackgroundObjects/Checkpoints/Checkpoint ";
 
 		private string OpenRallySelection()
 		{
@@ -92,6 +94,49 @@ namespace Game.Tests
 
 			Assert.StartsWith("== RallySelectionScreen (Active)", Run("tap UI Root (2D)/TopBar/Animation/AnchorTopLeft/ReturnHeadline/ReturnButton"));
 			Assert.Contains("label \"Section 1\"", OpenTrack(TrackType.Sweden));
+		}
+
+		private static Camera MapCamera
+		{
+			get { return GameObject.Find("GUIBackgroundObjects/BackgroundCamera").GetComponent<Camera>(); }
+		}
+
+		[Fact]
+		public void TheMapSelectsATappedCheckpointPansWithTheFingerAndZoomsWithinItsBounds()
+		{
+			StartAsPlayer(150);
+			OpenRallySelection();
+			OpenTrack(TrackType.Monaco);
+
+			Assert.Contains("label \"Section 3\"", Run("tap " + MAP + "3"));
+			Run("wait 1");
+			Vector3 before = MapCamera.transform.position;
+			// Monaco's map is mirrored: a finger moving left moves the camera to lower x, as far as
+			// the finger moved on the ground (60 of 640 pixels at a height of 2 * 1525).
+			Assert.Contains("label \"Section 3\"", Run("drag " + MAP + "3 -60 0"));
+			Assert.Equal(before.x - 60f * 2f * 1525f / 640f, MapCamera.transform.position.x, 1);
+
+			Run("pinch " + MAP + "3 100");
+			Assert.Equal(1525f - 300f, MapCamera.orthographicSize);
+			Run("pinch " + MAP + "3 -80");
+			Assert.Equal(1225f + 240f, MapCamera.orthographicSize);
+			Run("pinch " + MAP + "3 400");
+			Assert.Equal(550f, MapCamera.orthographicSize);
+		}
+
+		[Fact]
+		public void AButtonTappedOverTheMapSelectsNoCheckpoint()
+		{
+			StartAsPlayer(150);
+			OpenRallySelection();
+			OpenTrack(TrackType.Monaco);
+			const string LEFT = "RallyOverviewScreen/Panel/AnimationLeft/AnchorLeft/ButtonNextCheckpointLeft";
+			Vector3 button = NGUITools.FindCameraForLayer(Host.MenuScene.UI_LAYER).WorldToScreenPoint(GameObject.Find(SCREENS + LEFT).transform.position);
+			Vector3 checkpoint = MapCamera.WorldToScreenPoint(GameObject.Find(MAP + "2").transform.position);
+			Run(FormattableString.Invariant($"drag {MAP}2 {button.x - checkpoint.x} {button.y - checkpoint.y}"));
+
+			// The left arrow on the first section does nothing, and the checkpoint under it is not tapped.
+			Assert.Contains("label \"Section 1\"", Tap(LEFT));
 		}
 
 		[Fact]
