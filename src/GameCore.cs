@@ -131,7 +131,7 @@ public class GameCore : MonoBehaviour
 			EnableBoostTrails = true;
 			EnableSkidSmoke = true;
 			EnableBrakeLightsHalo = true;
-			EnableSkidSmoke = true;
+			EnableBackfire = true;
 			break;
 		case 1:
 			EnableBlobShadow = true;
@@ -142,7 +142,7 @@ public class GameCore : MonoBehaviour
 			EnableBoostTrails = true;
 			EnableSkidSmoke = true;
 			EnableBrakeLightsHalo = true;
-			EnableSkidSmoke = true;
+			EnableBackfire = true;
 			break;
 		case 2:
 			EnableBlobShadow = true;
@@ -153,7 +153,7 @@ public class GameCore : MonoBehaviour
 			EnableBoostTrails = false;
 			EnableSkidSmoke = false;
 			EnableBrakeLightsHalo = false;
-			EnableSkidSmoke = false;
+			EnableBackfire = false;
 			break;
 		default:
 			// The recursion ends because level 0 is handled by the first case.

@@ -60,6 +60,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheCarBackfires()
+		{
+			StartRace();
+			Run("wait 40");
+
+			Assert.Contains("car_backfire", AudioController.History);
+		}
+
+		[Fact]
 		public void PauseStopsTheClockAndTheCarAndResumeGoesOn()
 		{
 			StartRace();
