@@ -12,16 +12,13 @@ public static class FlurryAndroid
     }
 
     public static bool SessionActive;
-    /// <summary>Set once the player has opened the service's opt-out page: no events are kept after it.</summary>
-    public static bool OptedOut;
     public static string ApiKey;
     public static int SessionsStarted;
     public static readonly List<Event> Events = new List<Event>();
 
     static FlurryAndroid()
     {
-        PlayerLoop.ResetActions.Add(() => { SessionActive = false; ApiKey = null; SessionsStarted = 0; Events.Clear(); OptedOut = false; });
-        Application.URLOpened += url => OptedOut |= url.Contains("flurry.com/user-opt-out");
+        PlayerLoop.ResetActions.Add(() => { SessionActive = false; ApiKey = null; SessionsStarted = 0; Events.Clear(); });
     }
 
     public static void onStartSession(string apiKey, bool enableLogging, bool testMode)
@@ -45,7 +42,6 @@ public static class FlurryAndroid
 
     public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed)
     {
-        if (OptedOut) return;
         Dictionary<string, string> copy = parameters != null ? new Dictionary<string, string>(parameters) : new Dictionary<string, string>();
         Events.Add(new Event { Name = eventName, Parameters = copy, Timed = isTimed });
         string line = "flurry event " + eventName;

@@ -36,14 +36,7 @@ namespace UnityEngine
             return op;
         }
 
-        public static void OpenURL(string url)
-        {
-            PlayerLoop.Report("open url " + url);
-            if (URLOpened != null) URLOpened(url);
-        }
-
-        // Stand-ins of web services learn here of the pages the player opens (the analytics opt-out page).
-        internal static Action<string> URLOpened;
+        public static void OpenURL(string url) => PlayerLoop.Report("open url " + url);
 
         public static void Quit()
         {

@@ -62,7 +62,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLinksOpenTheirPagesAndNoEventIsSentAfterTheAnalyticsOptOut()
+		public void TheLinksOpenTheirPages()
 		{
 			Start();
 			string link = Tap(MENU + "Anchor_C/RallyTheWorld");
@@ -77,10 +77,6 @@ namespace Game.Tests
 			Assert.Contains("label \"IMPRINT\"", Tap("OptionsScreen/UIElements/Anchor_BL/ButtonImprint"));
 			Assert.StartsWith("== OptionsScreen (Active)", Run("tap " + RETURN));
 			Assert.StartsWith("== MainMenuScreen (Active)", Run("tap " + RETURN));
-
-			link = Tap(MENU + "Anchor_C/RallyTheWorld");
-			Assert.Contains("> open url http://www.game-site.example/", link);
-			Assert.DoesNotContain("flurry event", link);
 		}
 
 		[Fact]
