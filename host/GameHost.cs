@@ -24,10 +24,8 @@ namespace Host
 			// A new start is a new process: no race scene is loaded.
 			Loader.sInGameScene = false;
 			PlayerLoop.SceneBuilders[Loader.MENU_SCENE] = MenuScene.Build;
+			PlayerLoop.SceneBuilders[Loader.RETURN_SCENE] = () => { };
 			PlayerLoop.LoadScene(Loader.MENU_SCENE);
-			// The menu's objects keep themselves across loads (GameCore keeps itself and the UI root):
-			// coming back from a race, loading the menu scene only drops the race's objects.
-			PlayerLoop.SceneBuilders[Loader.MENU_SCENE] = () => { };
 			RaceScene.Register();
 			Settle();
 			return Show();
@@ -186,7 +184,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// When the game has asked to quit, the program ends as the OS ends it: OnApplicationQuit.
+		/// When the game has asked to quit, the program ends as the OS ends it: OnApplicationQuit,
+		/// and what the stand-ins report then.
 		/// </summary>
 		private static string EndIfQuit()
 		{
@@ -194,7 +193,7 @@ namespace Host
 			{
 				PlayerLoop.Quit();
 			}
-			return "";
+			return Reports();
 		}
 
 		private static readonly Dictionary<string, KeyCode> Keys = new Dictionary<string, KeyCode>

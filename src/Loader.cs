@@ -11,6 +11,11 @@ public static class Loader
 	public const string MENU_SCENE = "Menu";
 
 	/// <summary>
+	/// The scene a race is left for: empty, as the menu's objects have kept themselves.
+	/// </summary>
+	public const string RETURN_SCENE = "ReturnToMenu";
+
+	/// <summary>
 	/// The track LoadTestScene races on.
 	/// </summary>
 	private const TrackType TEST_TRACK = TrackType.Monaco;
@@ -22,7 +27,15 @@ public static class Loader
 
 	public static string AndroidOBBDataLocation = Application.persistentDataPath;
 
-	public static AssetBundle AtlasBundle = WWW.LoadFromCacheOrDownload("jar:file://" + AndroidOBBDataLocation + "!/Bundled-Atlases.unity3d", 5).assetBundle;
+	private static AssetBundle sAtlasBundle;
+
+	/// <summary>
+	/// The atlases' bundle, loaded again when it has been unloaded.
+	/// </summary>
+	public static AssetBundle AtlasBundle
+	{
+		get { return sAtlasBundle != null ? sAtlasBundle : sAtlasBundle = WWW.LoadFromCacheOrDownload("jar:file://" + AndroidOBBDataLocation + "!/Bundled-Atlases.unity3d", 5).assetBundle; }
+	}
 
 	/// <summary>
 	/// Objects that live through the race scene's load and go when the race is left or loaded again.
@@ -53,7 +66,7 @@ public static class Loader
 	}
 
 	/// <summary>
-	/// Leaves the race for the menus: the menu scene replaces the race, FromGameScreen opens the
+	/// Leaves the race for the menus: an empty scene replaces the race, FromGameScreen opens the
 	/// right menu.
 	/// </summary>
 	public static void ReturnToMainMenu()
@@ -61,7 +74,7 @@ public static class Loader
 		DestroyGameLoadSceneObjects();
 		sInGameScene = false;
 		ScreenManager.Instance.ForceBlack = true;
-		Application.LoadLevel(MENU_SCENE);
+		Application.LoadLevel(RETURN_SCENE);
 		ScreenManager.Instance.OpenScreen("FromGameScreen");
 	}
 
