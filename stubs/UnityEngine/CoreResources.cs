@@ -101,7 +101,7 @@ namespace UnityEngine
         public string text => Encoding.UTF8.GetString(bytes ?? new byte[0]);
     }
 
-    // The view format (see the brief): an indented tree of object names, "+ Type field=value ..." component lines.
+    // The view format (see the README's paragraph on the view files): an indented tree of object names, "+ Type field=value ..." component lines.
     static class ViewReader
     {
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -307,7 +307,8 @@ namespace UnityEngine
     {
         // The view of that name, or a blank asset of the asked type.
         public Object Load(string name, Type type) => Resources.Load(name, type) ?? Resources.Blank(type, name);
-        public void Unload(bool unloadAllLoadedObjects) { }
+        // Gone afterwards: it compares equal to null, as a destroyed object does.
+        public void Unload(bool unloadAllLoadedObjects) => dead = true;
     }
 
     // No network: a web address is reported to the host and fails; a local or jar:file address gives a plain AssetBundle at once.

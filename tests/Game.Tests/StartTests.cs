@@ -43,6 +43,7 @@ namespace Game.Tests
 
 			string end = Tap("MessageScreen/Panel/ButtonConfirm");
 			Assert.Contains("> quit", end);
+			Assert.Contains("> flurry session end", end);
 			Assert.True(UnityEngine.PlayerLoop.QuitRequested);
 			Assert.True(File.Exists(Path.Combine(DataFolder, GameProgressManager.FILE_NAME)));
 		}
