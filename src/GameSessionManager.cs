@@ -275,9 +275,8 @@ public class GameSessionManager : MonoBehaviour
         if (IsRacing)
         {
             TimeSpan elapsedTime = TimeSpan.FromSeconds(Time.deltaTime);
-            // Adds whole milliseconds per frame; the int cast drops fractions, e.g. 16.67 ms
-            // counts as 16, so long races run slightly short.
-            SessionData.SessionDuration += (int) elapsedTime.TotalMilliseconds;
+            // Adds the frame's time in milliseconds, fractions included.
+            SessionData.SessionDuration += (float) elapsedTime.TotalMilliseconds;
         }
     }
 }
