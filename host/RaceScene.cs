@@ -207,7 +207,9 @@ namespace Host
 			return Add<Car>(carObject, c =>
 			{
 				c.TimeScale = 1f;
-				c.TopSpeed = 120f;
+				// In miles an hour: played PERFECT with the basic pacenotes a race on Monaco or Sweden
+				// wins gold; with no card played no track gives a medal.
+				c.TopSpeed = 140f;
 				c.NumberOfGears = 5;
 				c.MaximumTurn = 40;
 				c.MinimumTurn = 20;
