@@ -34,31 +34,8 @@ namespace Game.Tests
 			GameProgressManager progress = GameProgressManager.Instance;
 			progress.GetSelectedCards(_track);
 			progress.SelectCard(_track, _thirdCard, 2);
-			Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");
-			Tap("RallySelectionScreen/Panel/AnchorCenter/DraggablePanel/Grid/" + ((int)_track + 1).ToString("00") + "/TrackCard");
-			Run("tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button");
-			Tap("MessageScreen/Panel/ButtonConfirm");
+			StartRace(_track);
 			Run("wait 15");
-		}
-
-		/// <summary>
-		/// Runs frames until the car is in the window of the next checkpoint and stays in it the next
-		/// frame, then presses the key.
-		/// </summary>
-		private string PlayAt(Checkpoint.PositionTiming _timing, string _key)
-		{
-			Checkpoint next = World.Inst.CardController.NextCheckpoint;
-			float last = World.Inst.CarDriveInfo.TrackValues.CurrentCarProgress;
-			while (true)
-			{
-				GameHost.Frames(GameHost.FRAME);
-				float now = World.Inst.CarDriveInfo.TrackValues.CurrentCarProgress;
-				if (next.CheckRange(now) == _timing && next.CheckRange(2 * now - last) == _timing)
-				{
-					return Run("key " + _key);
-				}
-				last = now;
-			}
 		}
 
 		/// <summary>

@@ -41,6 +41,37 @@ namespace Game.Tests
 			progress.LastLevelEnteringRSS = progress.LastLevelEnteringROS = (int)progress.CurrentLevel;
 		}
 
+		/// <summary>
+		/// From the main menu to the track's race, its empty slot's warning accepted.
+		/// </summary>
+		protected string StartRace(TrackType _track)
+		{
+			Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");
+			Tap("RallySelectionScreen/Panel/AnchorCenter/DraggablePanel/Grid/" + ((int)_track + 1).ToString("00") + "/TrackCard");
+			Run("tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button");
+			return Tap("MessageScreen/Panel/ButtonConfirm");
+		}
+
+		/// <summary>
+		/// Runs frames until the car is in the window of the next checkpoint and stays in it the next
+		/// frame, then presses the key.
+		/// </summary>
+		protected string PlayAt(Checkpoint.PositionTiming _timing, string _key)
+		{
+			Checkpoint next = World.Inst.CardController.NextCheckpoint;
+			float last = World.Inst.CarDriveInfo.TrackValues.CurrentCarProgress;
+			while (true)
+			{
+				GameHost.Frames(GameHost.FRAME);
+				float now = World.Inst.CarDriveInfo.TrackValues.CurrentCarProgress;
+				if (next.CheckRange(now) == _timing && next.CheckRange(2 * now - last) == _timing)
+				{
+					return Run("key " + _key);
+				}
+				last = now;
+			}
+		}
+
 		protected string Run(string _command)
 		{
 			return GameHost.Run(_command);

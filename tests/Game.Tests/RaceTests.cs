@@ -26,10 +26,7 @@ namespace Game.Tests
 		private string StartRace()
 		{
 			StartAsPlayer(0);
-			Tap("MainMenuScreen/UIElements/Anchor_C/StartRallyButton");
-			Tap("RallySelectionScreen/Panel/AnchorCenter/DraggablePanel/Grid/01/TrackCard");
-			Run("tap UI Root (2D)/TopBar/Animation/AnchorTopRight/BestTimeStart/Extended Button");
-			return Tap("MessageScreen/Panel/ButtonConfirm");
+			return StartRace(TrackType.Monaco);
 		}
 
 		[Fact]

@@ -33,6 +33,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ProgressIsSavedWhenTheGameGoesToTheBackground()
+		{
+			Start();
+			uint level;
+			GameProgressManager.Instance.TryLevelUp(250, out level);
+
+			UnityEngine.PlayerLoop.Pause(true);
+			GameProgressManager.Instance.InitializeDefaults();
+			GameProgressManager.Instance.Load();
+
+			Assert.Equal(250u, GameProgressManager.Instance.PlayerExp);
+		}
+
+		[Fact]
 		public void TheBackKeyOnTheMainMenuAsksToQuitAndConfirmingQuits()
 		{
 			Start();
