@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Skid marks and dirt left on the road by the car's wheels: decal positions in a ring of at most
-/// GameCore.MaximumTotalDecals, the oldest giving way to the newest. A skid mark joins the wheel's
-/// previous one into a strip.
+/// Skid marks and dirt left on the road by the car's wheels: numbered in a ring of at most
+/// GameCore.MaximumTotalDecals, the oldest giving way to the newest; nothing here draws them.
 /// </summary>
 public class StreetDecals : MonoBehaviour
 {
@@ -15,19 +14,8 @@ public class StreetDecals : MonoBehaviour
 	public float dirtMinDistanceBehindCar = 1f;
 	public float dirtDistVelocityComponent = 1f;
 
-	private Vector3[] mDecals;
-	/// <summary>
-	/// For each skid mark the mark it continues, -1 at the start of a strip or for dirt.
-	/// </summary>
-	private int[] mJoinedTo;
 	private int mNextDecal;
 	private Dictionary<Transform, Vector3> mLastDirt = new Dictionary<Transform, Vector3>();
-
-	void Start()
-	{
-		mDecals = new Vector3[GameCore.MaximumTotalDecals];
-		mJoinedTo = new int[GameCore.MaximumTotalDecals];
-	}
 
 	/// <summary>
 	/// Lays a skid mark under a skidding wheel every GameCore.TimeBetweenTiremarks; returns whether
@@ -46,7 +34,7 @@ public class StreetDecals : MonoBehaviour
 		if (_skidmarkTime >= GameCore.TimeBetweenTiremarks)
 		{
 			_skidmarkTime = 0f;
-			_wheel.lastSkidmark = AddDecal(_hit.point, _wheel.lastSkidmark);
+			_wheel.lastSkidmark = AddDecal();
 			_wheel.lastEmitPosition = _hit.point;
 			_wheel.lastEmitTime = Time.time;
 		}
@@ -62,16 +50,14 @@ public class StreetDecals : MonoBehaviour
 		if (!mLastDirt.TryGetValue(_wheelCollider, out last) || Vector3.Distance(last, _wheelCollider.position) >= _minDistance)
 		{
 			mLastDirt[_wheelCollider] = _wheelCollider.position;
-			AddDecal(_wheelCollider.position, -1);
+			AddDecal();
 		}
 	}
 
-	private int AddDecal(Vector3 _position, int _joinedTo)
+	private int AddDecal()
 	{
 		int index = mNextDecal;
-		mDecals[index] = _position;
-		mJoinedTo[index] = _joinedTo;
-		mNextDecal = (mNextDecal + 1) % mDecals.Length;
+		mNextDecal = (mNextDecal + 1) % GameCore.MaximumTotalDecals;
 		return index;
 	}
 }

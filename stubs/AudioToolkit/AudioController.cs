@@ -1,4 +1,4 @@
-// Stand-in for the ClockStone Audio Toolkit: SingletonMonoBehaviour, AudioController, AudioCategory, AudioItem, AudioSubItem, AudioObject (nothing is heard; what plays, how loud and for how long is kept).
+// Stand-in for the ClockStone Audio Toolkit: SingletonMonoBehaviour, AudioController, AudioCategory, AudioItem, AudioSubItem, AudioObject (nothing is heard; what plays and for how long is kept, and the categories' volumes).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,9 +35,7 @@ public class AudioSubItem
 public class AudioItem
 {
     public string Name;
-    public float Volume = 1f;
     public AudioSubItem[] subItems;
-    [NonSerialized] internal AudioCategory category;
 }
 
 [Serializable]
@@ -104,7 +102,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
         foreach (AudioCategory cat in c.AudioCategories)
             if (cat != null && cat.AudioItems != null)
                 foreach (AudioItem item in cat.AudioItems)
-                    if (item != null && item.Name == id) { item.category = cat; return item; }
+                    if (item != null && item.Name == id) return item;
         return null;
     }
 
@@ -119,7 +117,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 
     public static AudioObject Play(string id, Transform parent) { return Play(id, parent, 1f, 0f, 0f); }
 
-    /// <summary>Plays id under parent at volume (times item and category volume), starting after delay seconds, startTime into the clip.</summary>
+    /// <summary>Plays id under parent, starting after delay seconds, startTime into the clip (the volume is not kept).</summary>
     public static AudioObject Play(string id, Transform parent, float volume, float delay = 0f, float startTime = 0f)
     {
         return StartItem(id, parent, volume, delay, startTime, false);
@@ -145,9 +143,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
         if (parent != null) { go.transform.parent = parent; go.transform.localPosition = Vector3.zero; }
         AudioObject o = go.AddComponent<AudioObject>();
         o.audioID = id;
-        o.audioItem = item;
         o.clipLength = clip != null ? clip.length : 0f;
-        o.volumeRequested = volume;
         o.delay = delay;
         o.isMusic = music;
         o.audioTime = startTime;
@@ -163,9 +159,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 public class AudioObject : MonoBehaviour
 {
     public string audioID;
-    public AudioItem audioItem;
     public float clipLength;
-    public float volumeRequested = 1f;
     public float delay;
     public bool isMusic;
     float mTime;
@@ -177,17 +171,6 @@ public class AudioObject : MonoBehaviour
     {
         get { return mTime; }
         set { mTime = clipLength > 0f ? Mathf.Clamp(value, 0f, clipLength) : Mathf.Max(0f, value); if (isMusic && clipLength > 0f) mTime %= clipLength; }
-    }
-
-    /// <summary>What it would be heard at: requested x item x category volume, 0 for music while music is off.</summary>
-    public float volume
-    {
-        get
-        {
-            AudioCategory cat = audioItem != null ? audioItem.category : null;
-            float v = volumeRequested * (audioItem != null ? audioItem.Volume : 1f) * (cat != null ? cat.Volume : 1f);
-            return isMusic && !AudioController.IsMusicEnabled() ? 0f : v;
-        }
     }
 
     public bool IsPlaying() { return AudioController.Playing.Contains(this); }

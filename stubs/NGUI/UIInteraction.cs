@@ -271,13 +271,9 @@ public class SpringPanel : IgnoreTimeScale
     }
 }
 
-/// <summary>Lays its active children out by name in a grid of cellWidth x cellHeight.</summary>
+/// <summary>Lays its active children out by name in a row, cellWidth apart (no view sets a second line).</summary>
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-    public Arrangement arrangement = Arrangement.Horizontal;
-    /// <summary>Cells in a row (Horizontal) or column (Vertical) before the next one starts; 0 = no limit.</summary>
-    public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
 
@@ -292,14 +288,10 @@ public class UIGrid : MonoBehaviour
             if (c.gameObject.active) list.Add(c);
         }
         list.Sort((a, b) => a.name.CompareTo(b.name));
-        int x = 0, y = 0;
+        int x = 0;
         foreach (Transform t in list)
         {
-            float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+            t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
         }
     }
 }

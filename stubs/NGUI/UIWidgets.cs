@@ -8,15 +8,11 @@ public class BetterList<T>
     public T[] buffer = new T[8];
     public int size;
 
-    public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
-
     public void Add(T item)
     {
         if (size == buffer.Length) System.Array.Resize(ref buffer, size * 2);
         buffer[size++] = item;
     }
-
-    public void Clear() { size = 0; }
 }
 
 /// <summary>Base of every drawn element: colour, depth, pivot and its size in units of its scale.</summary>

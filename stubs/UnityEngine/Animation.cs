@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Animation with blank clips that only have a length, AnimationState, AnimationCurve.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,7 +29,7 @@ namespace UnityEngine
 
     // A state plays (isPlaying) while its time, advanced by Time.deltaTime * speed each frame, is below the clip's
     // length; then it stops and its time goes back to 0 (wrap mode Once).
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         public AnimationClip clip;
         public AnimationClip[] clips;
@@ -74,9 +73,7 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop() { foreach (AnimationState s in States()) { s.enabled = false; s.time = 0f; } }
         public void Sample() { }
-        public IEnumerator GetEnumerator() => States().GetEnumerator();
 
         internal override void EngineUpdate()
         {
@@ -93,14 +90,12 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     // Linear between keys, clamped at the ends; 1 with no keys.
     public class AnimationCurve
     {
         public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public float Evaluate(float t)
         {

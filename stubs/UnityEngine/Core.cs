@@ -68,8 +68,6 @@ namespace UnityEngine
         public Renderer renderer => GetComponent<Renderer>();
         public Collider collider => GetComponent<Collider>();
         public Animation animation => GetComponent<Animation>();
-        public Camera camera => GetComponent<Camera>();
-        public Rigidbody rigidbody => GetComponent<Rigidbody>();
 
         // Unity 3.5: the object's own flag only.
         public bool active
@@ -174,7 +172,6 @@ namespace UnityEngine
         public Renderer renderer => GetComponent<Renderer>();
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() where T : Component => go.GetComponent<T>();
         public Component GetComponent(string type) => go.GetComponent(type);
         public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();

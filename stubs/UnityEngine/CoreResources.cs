@@ -312,7 +312,7 @@ namespace UnityEngine
     }
 
     // No network: a web address is reported to the host and fails; a local or jar:file address gives a plain AssetBundle at once.
-    public class WWW : IDisposable
+    public class WWW
     {
         public readonly string url;
         public readonly byte[] postData;
@@ -320,7 +320,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public AssetBundle assetBundle { get; private set; }
-        public float progress => 1f;
 
         public WWW(string url) : this(url, null, null) { }
 
@@ -339,7 +338,6 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-        public void Dispose() { }
     }
 
     public class WWWForm

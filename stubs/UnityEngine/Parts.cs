@@ -127,21 +127,19 @@ namespace UnityEngine
         public Vector3 center, size = Vector3.one;
     }
 
-    public struct JointSpring { public float spring, damper, targetPosition; }
+    public struct JointSpring { public float spring, damper; }
 
     public struct WheelFrictionCurve { public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness; }
 
     public struct WheelHit
     {
-        public Collider collider;
         public Vector3 point, normal;
-        public float force, forwardSlip, sidewaysSlip;
     }
 
     // Always on the ground: the contact point lies one radius below the wheel's centre.
     public class WheelCollider : Collider
     {
-        public float brakeTorque, motorTorque, radius = 0.5f, suspensionDistance = 0.3f;
+        public float brakeTorque, radius = 0.5f, suspensionDistance = 0.3f;
         public JointSpring suspensionSpring;
         public WheelFrictionCurve sidewaysFriction;
         public bool isGrounded => true;
@@ -196,9 +194,7 @@ namespace UnityEngine
     // No Java here: calls do nothing and return default values.
     public class AndroidJavaObject : IDisposable
     {
-        public readonly string className;
-        public readonly object[] args;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string method, params object[] args) { }
         public T Call<T>(string method, params object[] args) => default;
         public T Get<T>(string field) => default;

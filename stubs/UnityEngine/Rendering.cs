@@ -30,7 +30,6 @@ namespace UnityEngine
             foreach (var f in source.floats) floats[f.Key] = f.Value;
         }
         public void SetFloat(string property, float value) { floats[property] = value; }
-        public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
         public bool SetPass(int pass) => true;
     }
 
@@ -43,11 +42,8 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] pixels;
-        public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
-        public void Apply() { }
     }
 
     public class Mesh : Object { }
@@ -56,13 +52,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; internal set; }
-        public AudioClip() { }
         public AudioClip(string name, float length) { this.name = name; this.length = length; }
     }
 
     public static class GL
     {
-        public const int LINES = 1, TRIANGLES = 4, QUADS = 7;
+        public const int QUADS = 7;
         public static void Begin(int mode) { }
         public static void End() { }
         public static void Color(Color c) { }
