@@ -89,9 +89,10 @@ namespace Host
 					{
 						return "nothing to tap at " + rest + "\n";
 					}
-					Finger(go, ScreenPoint(go), Vector2.zero, TouchPhase.Began);
+					Vector2 at = ScreenPoint(go);
+					Finger(go, at, Vector2.zero, TouchPhase.Began);
 					PlayerLoop.Step(FRAME);
-					Finger(go, ScreenPoint(go), Vector2.zero, TouchPhase.Ended, true);
+					Finger(go, at, Vector2.zero, TouchPhase.Ended, true);
 					break;
 				}
 				case "drag":
@@ -326,7 +327,7 @@ namespace Host
 				}
 			}
 			Camera map = NGUITools.FindCameraForLayer(MenuScene.MAP_LAYER);
-			GameObject[] marks = PlayerLoop.AllObjects.Where(g => g.active && g.layer == MenuScene.MAP_LAYER && Tappable(PathOf(g.transform)) != null).ToArray();
+			GameObject[] marks = PlayerLoop.AllObjects.Where(g => g.active && g.layer == MenuScene.MAP_LAYER && g.collider != null && g.collider.enabled).ToArray();
 			if (map != null && marks.Length > 0)
 			{
 				text.AppendFormat(CultureInfo.InvariantCulture, "== Map (camera at {0:F0}, {1:F0}, size {2:F0})\n", map.transform.position.x, map.transform.position.z, map.orthographicSize);

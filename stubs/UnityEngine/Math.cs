@@ -350,13 +350,15 @@ namespace UnityEngine
             float best = float.PositiveInfinity;
             foreach (GameObject go in PlayerLoop.AllObjects)
             {
-                foreach (BoxCollider box in go.active ? go.GetComponents<BoxCollider>() : new BoxCollider[0])
+                if (!go.active) continue;
+                foreach (BoxCollider box in go.GetComponents<BoxCollider>())
                 {
+                    if (!box.enabled) continue;
                     Vector3 o = box.transform.InverseTransformPoint(ray.origin), d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - o;
                     Vector3 min = box.center - box.size * 0.5f, max = min + box.size;
                     float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
                     float near = 0f, far = best;
-                    for (int i = 0; i < 3 && box.enabled && near <= far; i++)
+                    for (int i = 0; i < 3 && near <= far; i++)
                     {
                         if (ds[i] == 0f)
                         {
@@ -367,7 +369,7 @@ namespace UnityEngine
                         near = Math.Max(near, Math.Min(a, b));
                         far = Math.Min(far, Math.Max(a, b));
                     }
-                    if (box.enabled && near <= far)
+                    if (near <= far)
                     {
                         best = near;
                         hit = new RaycastHit { collider = box, point = ray.origin + ray.direction * near };
