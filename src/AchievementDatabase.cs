@@ -136,6 +136,12 @@ public sealed class AchievementDatabase : DataBase<AchievementData>
   /// this id).</returns>
   public AchievementData Get( string _onlineId )
   {
+    // A null id has no entry (and no dictionary takes it as a key).
+    if( _onlineId == null )
+    {
+      return null;
+    }
+
     // Look for the id in the online id dictionary.
     if( mGreeIdDict.ContainsKey( _onlineId ) )
     {

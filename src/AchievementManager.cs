@@ -45,6 +45,7 @@ public class AchievementManager : MonoBehaviour
         }
         
         mReportingQueue = new Dictionary<AchievementInfo, float>();
+        mSavedAchievements.Clear();
         ResetAchievements();
     }
 

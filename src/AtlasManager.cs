@@ -40,6 +40,10 @@ public class AtlasManager : MonoBehaviour {
 		
 	}
 	
+	void OnDestroy() {
+		ResManager.ResolutionChanged -= HandleResManagerResolutionChanged;
+	}
+	
 	void SetReplacementAtlases() {
 		foreach (UIAtlas ra in referenceAtlases) {
 			string raName;

@@ -46,6 +46,8 @@ public class CommunicationManager : MonoBehaviour
 		WWWForm form = new WWWForm();
 		// The level is sent both as a form field and as the last URL segment.
 		form.AddField("level", _level.ToString());
+		form.AddField("name", _name);
+		form.AddField("time", _time.ToString());
 		
 		string url = POST_URL + _level.ToString();
 		
@@ -117,8 +119,11 @@ public class CommunicationManager : MonoBehaviour
 
     IEnumerator WaitForRequest(WWW www)
     {
-        // Only waits for the request to finish.
         yield return www;
+        if (www.error != null)
+        {
+            Debug.LogError("CommunicationManager: highscore not sent: " + www.error);
+        }
     }
 
 	public void OnLoadCompleted()

@@ -174,7 +174,10 @@ public class GameCore : MonoBehaviour
 		}
 
 		CommunicationManager.Instance.SaveGame();
-		FlurryEventTracker.Instance.EndSession();
+		if (FlurryEventTracker.Instance != null)
+		{
+			FlurryEventTracker.Instance.EndSession();
+		}
     }
 
 	// Mobile-only event, saves username and progress data and ends session
@@ -191,9 +194,12 @@ public class GameCore : MonoBehaviour
         if (_pause)
 		{
 			CommunicationManager.Instance.SaveGame();
-			FlurryEventTracker.Instance.EndSession();
+			if (FlurryEventTracker.Instance != null)
+			{
+				FlurryEventTracker.Instance.EndSession();
+			}
         }
-		else
+		else if (FlurryEventTracker.Instance != null)
 		{
 			FlurryEventTracker.Instance.Init();
 		}

@@ -39,11 +39,14 @@ public class GameLoader : MonoBehaviour
 		
 		if (download.error != null) 
 		{
+			Debug.LogError("GameLoader: " + originalAssetBundleName + " not loaded: " + download.error);
+			download.Dispose();
 			// On error the loading screen is never finished and this object stays alive.
 			yield break;
 		}
 
 		AssetBundle asset = download.assetBundle;
+		download.Dispose();
 
 		UnityEngine.AsyncOperation async = Loader.LoadGameScene(TrackToLoad.Value);
 		yield return async;

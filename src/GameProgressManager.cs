@@ -459,9 +459,8 @@ public class GameProgressManager
     }
     public void SelectCard(TrackType _track, int _cardID, uint _pos)
     {
-		// Allows _pos equal to the slot count, one past the last unlocked slot; the array has six
-		// entries, so positions above 5 throw.
-		if(_pos > Instance.TotalUnlockedCardSlots){return;}
+		// Positions from the slot count on are locked slots and are ignored.
+		if(_pos >= Instance.TotalUnlockedCardSlots){return;}
 		mData.mCardsSelected[(int)_track][_pos] = _cardID;
     }
     public int[] GetSelectedCards(TrackType _track)
@@ -618,13 +617,12 @@ public class GameProgressManager
 		}
 		catch (Exception e) 
 		{
-            // The message is built but not logged anywhere, so failures stay silent apart from the
-            // false return.
             string log = "GameProgressManager.SaveData failed: " + e.GetType() + " " + e.Message;
             while (e.InnerException != null) {
                 log += ", inner: " + e.InnerException.Message;
                 e = e.InnerException;
             }
+            Debug.LogError(log);
 		}
 		return false;
 		

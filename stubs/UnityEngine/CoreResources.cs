@@ -311,8 +311,8 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) => dead = true;
     }
 
-    // No network: a web address is reported to the host and fails; a local or jar:file address gives a plain AssetBundle at once.
-    public class WWW
+    // No network: a web address is reported to the host with the form it posts, and fails; a local or jar:file address gives a plain AssetBundle at once.
+    public class WWW : IDisposable
     {
         public readonly string url;
         public readonly byte[] postData;
@@ -330,7 +330,7 @@ namespace UnityEngine
             this.headers = headers;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
-                PlayerLoop.Report("www " + url);
+                PlayerLoop.Report("www " + url + (postData == null ? "" : " " + Encoding.UTF8.GetString(postData)));
                 error = "no network";
             }
             else assetBundle = new AssetBundle { name = url.Substring(url.LastIndexOf('/') + 1) };
@@ -338,6 +338,8 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+
+        public void Dispose() { }
     }
 
     public class WWWForm

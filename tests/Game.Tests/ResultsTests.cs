@@ -63,7 +63,8 @@ namespace Game.Tests
 			Assert.Contains("label \"CHECKPOINTS\"\n  label \"2.0\"", screen);
 			Assert.Contains("label \"140\"\n  label \"XP\"", screen);
 			Assert.Contains("label \"Level 2\"\n  label \"140 XP\"", screen);
-			Assert.Contains("> www https://www.racing-portal.example/json-portlet/api/secure/jsonws/game/send-level-data/data/0\n", screen);
+			// The highscore posts the track, the player's name (none set) and the time in milliseconds.
+			Assert.Matches(@"> www https://www\.racing-portal\.example/json-portlet/api/secure/jsonws/game/send-level-data/data/0 level=0&name=&time=[0-9]{5}\n", screen);
 			Assert.All(Enumerable.Range(1, 10), i => Assert.Equal(Props.CARD_PLAYED_NOTIF_COLOR_PERFECT, CheckpointColor(i)));
 
 			Assert.Equal(new[] { 0, 0, 1 }, new[] { Progress.NumberOfBronzeMedalsWon, Progress.NumberOfSilverMedalsWon, Progress.NumberOfGoldMedalsWon });
@@ -136,6 +137,19 @@ namespace Game.Tests
 			Assert.Equal(7800u, Progress.PlayerExp);
 			Assert.False(Progress.TryLevelUp(10, out level));
 			Assert.Equal(7800u, Progress.PlayerExp);
+		}
+
+		[Fact]
+		public void AfterAResetOfTheAchievementsALowerShareCountsAgain()
+		{
+			Start();
+			AchievementManager achievements = AchievementManager.Instance;
+			achievements.RegisterAchievement(AchievementType.GoldMedalInEachRace, 2f / 13f);
+
+			achievements.Reset();
+			achievements.RegisterAchievement(AchievementType.GoldMedalInEachRace, 1f / 13f);
+
+			Assert.Equal(1f / 13f, achievements.GetAchievementPercentage(AchievementType.GoldMedalInEachRace));
 		}
 
 		[Fact]
