@@ -87,8 +87,6 @@ public class ResultScreenCheckpointContainer
             if(mTimer > mDuration)
             {
                 ++mCounter;
-                // This requires at least one checkpoint; with none, index mCounter-1 would read
-                // element 0 of an empty array.
                 if(mCounter >= mCppis.Length)
                 {
                     mTimer = 0;
@@ -99,11 +97,16 @@ public class ResultScreenCheckpointContainer
                     mTimer -= mDuration;
                 }
 
-                mCheckpointSprites[mCounter-1].color = GetColor(mCppis[mCounter-1]);
-                mCheckpointSprites[mCounter - 1].gameObject.SetActiveRecursively(true);
-                // The label restarts from the exact running total so interpolation error does not
-                // build up.
-                mXPValue = SumXP(mCounter-1);
+                // With no checkpoint recorded there is no sprite to show; the label snaps to the
+                // total below.
+                if(mCppis.Length > 0)
+                {
+                    mCheckpointSprites[mCounter-1].color = GetColor(mCppis[mCounter-1]);
+                    mCheckpointSprites[mCounter - 1].gameObject.SetActiveRecursively(true);
+                    // The label restarts from the exact running total so interpolation error does not
+                    // build up.
+                    mXPValue = SumXP(mCounter-1);
+                }
 
                 AudioController.Play("experience", AudioHolder.AudioHolderTransform);
             }

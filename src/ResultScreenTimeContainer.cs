@@ -117,6 +117,7 @@ public class ResultScreenTimeContainer
                                 mBestTime.text = Format.RaceTimes(time);
                             }
                             mAnimationState = AniState.Bronze;
+                            mTimer = 0;
                         }
                     }
                     break;
@@ -127,13 +128,12 @@ public class ResultScreenTimeContainer
                         if(mTargetTimes.BronzeAchieved == true || mAchievedTimeValue > mTargetTimes.BronzeTime)
                         {
                             mAnimationState = AniState.Silver;
-                            // The shared mTimer is reset per phase. The increment at the end of
-                            // Update still runs, so each medal phase counts time twice per frame.
+                            // The shared mTimer is reset per phase; the increment at the end of
+                            // Update counts each phase's time.
                             mTimer = 0;
                         }
                         else
                         {
-                            mTimer += Time.deltaTime;
                             if(mTimer >= mDuration / 4.0f)
                             {
                                 mAnimationState = AniState.Silver;
@@ -158,7 +158,6 @@ public class ResultScreenTimeContainer
                         }
                         else
                         {
-                            mTimer += Time.deltaTime;
                             if (mTimer >= mDuration / 4.0f)
                             {
                                 mAnimationState = AniState.Gold;
@@ -183,7 +182,6 @@ public class ResultScreenTimeContainer
                         }
                         else
                         {
-                            mTimer += Time.deltaTime;
                             if (mTimer >= mDuration / 4.0f)
                             {
                                 AudioController.Play("swipe", AudioHolder.AudioHolderTransform);

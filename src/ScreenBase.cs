@@ -180,7 +180,8 @@ public abstract class ScreenBase : MonoBehaviour
             }
         }
 
-        if (!_initialSearch)
+        // Objects being removed are neither anchored nor given the screen's input state.
+        if (_addNotRemove && !_initialSearch)
         {
             UIExtAnchor anchorComp = _t.GetComponent<UIExtAnchor>();
             if (anchorComp != null)
@@ -457,8 +458,7 @@ public abstract class ScreenBase : MonoBehaviour
                 this.ClientTransform.localRotation = Quaternion.Euler(90f * positionTransitioned, 90f * positionTransitioned, 0f);
                 break;
             case TransitionType.ScaleXY:
-                // Z scale becomes 0 during this transition.
-                this.ClientTransform.localScale = new Vector3(1f - positionTransitioned, 1f - positionTransitioned, 0f);
+                this.ClientTransform.localScale = new Vector3(1f - positionTransitioned, 1f - positionTransitioned, 1f);
                 break;
             case TransitionType.FadeAlpha:
                 this.WidgetsAlpha = 1f - positionTransitioned;

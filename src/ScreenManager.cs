@@ -140,6 +140,7 @@ public class ScreenManager : MonoBehaviour
 		
 		bool otherScreenHasFocus = false;
 		bool nonPopupScreenCovered = false;
+		this.mFadeBlackAlpha = 0.0f;
 		
 		// Update each nonpopup screen lower than and including us.
         while (this.screensToUpdate.Count > 0)
@@ -154,13 +155,9 @@ public class ScreenManager : MonoBehaviour
 			if( ( currentScreen.ScreenState == ScreenState.TransitionOn && currentScreen.TransitionOn == TransitionType.FadeBlack ) ||
 				( currentScreen.ScreenState == ScreenState.TransitionOff && currentScreen.TransitionOff == TransitionType.FadeBlack ) )
 			{
-				// Each screen overwrites this value, so the bottom-most screen in the stack
-				// decides the fade alpha for the frame.
+				// Each fading screen overwrites this value, so the bottom-most of them decides the
+				// fade alpha for the frame; the others leave it alone.
 				this.mFadeBlackAlpha = Easing.Quartic.easeInOut( currentScreen.TransitionPosition );
-			}
-			else
-			{
-				this.mFadeBlackAlpha = 0.0f;
 			}
 
             // If this is an active non-popup, inform any subsequent
@@ -317,6 +314,7 @@ public class ScreenManager : MonoBehaviour
 			
 			GL.Color( new Color( 0.0f, 0.0f, 0.0f, this.mFadeBlackAlpha ) );
 
+			GL.TexCoord( new Vector3( 0.0f, 0.0f, 0.0f ) );
 			GL.Vertex3( camPosition.x - width, camPosition.y - height, camPosition.z + depth );
 			GL.TexCoord( new Vector3( 0.0f, 1.0f, 0.0f ) );
 			GL.Vertex3( camPosition.x - width, camPosition.y + height, camPosition.z + depth );
@@ -324,7 +322,6 @@ public class ScreenManager : MonoBehaviour
 			GL.Vertex3( camPosition.x + width, camPosition.y + height, camPosition.z + depth );
 			GL.TexCoord( new Vector3( 1.0f, 0.0f, 0.0f ) );
 			GL.Vertex3( camPosition.x + width, camPosition.y - height, camPosition.z + depth );
-			GL.TexCoord( new Vector3( 0.0f, 0.0f, 0.0f ) );
 			GL.End();
 			GL.PopMatrix();
 		}

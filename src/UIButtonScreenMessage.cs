@@ -93,10 +93,15 @@ public class UIButtonScreenMessage : MonoBehaviour
 		if (enabled)
 		{
             // OnPressRelease sends on both press and release and records the state in Pressed.
-            if ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease) || trigger == Trigger.OnPressRelease) 
+            // A release already sent when the pointer left is not sent again.
+            if ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease) || (trigger == Trigger.OnPressRelease && isPressed != Pressed)) 
 			{
                 Pressed = isPressed;
                 Send();
+            }
+            else if (!isPressed)
+            {
+                Pressed = false;
             }
 		
 		    if (!isPressed && Inside && trigger == Trigger.OnReleaseInside)

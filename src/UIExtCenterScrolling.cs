@@ -168,13 +168,13 @@ public class UIExtCenterScrolling : MonoBehaviour
         // Figure out the difference between the chosen child and the panel's center in local coordinates
         float min = float.MaxValue;
         Transform centerElement = null;
-        Transform t = this.transform;
         CenteredIndex = -1;
-        // Children here are in hierarchy order, unlike Recenter, and Edge elements at each end are
-        // skipped; with childCount up to 2 times Edge nothing is picked.
-        for (int i = Edge, imax = t.childCount - Edge; i < imax; i++)
+        Transform[] childs = GetSortedTransformChilds();
+        // Edge elements at each end are skipped; with childCount up to 2 times Edge nothing is
+        // picked.
+        for (int i = Edge, imax = childs.Length - Edge; i < imax; i++)
         {
-            Transform child = t.GetChild(i);
+            Transform child = childs[i];
             float diff = Vector3.SqrMagnitude(child.position - panelCenter);
 
             if (diff < min)
@@ -193,9 +193,7 @@ public class UIExtCenterScrolling : MonoBehaviour
             if (mDrag.scale.x == 0f) delta.x = 0f;
             if (mDrag.scale.y == 0f) delta.y = 0f;
             if (mDrag.scale.z == 0f) delta.z = 0f;
-            // The computed delta is not applied; only the panel's local position is written to the
-            // draggable object's world position.
-            mDrag.gameObject.transform.position = panelTransform.localPosition;
+            mDrag.MoveRelative(-delta);
         }else mCenteredObject = null;
     }
 

@@ -64,6 +64,9 @@ public class UIExtDragDropObject : MonoBehaviour
     public void CancelDrag()
     {
         mTrans.localPosition = mOrigPos;
+        // The release after a cancel no longer lowers the depths raised at the press, so this does.
+        if (mDragStarted)
+            foreach (UIWidget wgt in transform.GetComponentsInChildren<UIWidget>()) wgt.depth -= 100;
         mDragStarted = false;
     }
     #endregion

@@ -827,12 +827,12 @@ public class UIMenuCard
                 // The two emitters move in mirrored directions from bottom centre, up both sides
                 // and to top centre.
                 tempParticlePositions[0] = new Vector3(
-                    position.x + mParticleSegmentSize.x * 0 + mParticleSegmentSize.x * particle,
+                    position.x + mParticleSegmentSize.x * 0 - mParticleSegmentSize.x * particle,
                     position.y - mParticleSegmentSize.y * 2,
                     position.z);
 
                 tempParticlePositions[1] = new Vector3(
-                    position.x + mParticleSegmentSize.x * 0 - mParticleSegmentSize.x * particle,
+                    position.x + mParticleSegmentSize.x * 0 + mParticleSegmentSize.x * particle,
                     position.y - mParticleSegmentSize.y * 2,
                     position.z);
             }

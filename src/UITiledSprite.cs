@@ -43,11 +43,8 @@ public class UITiledSprite : UISlicedSprite
 
 		// Caps the grid at 100 tiles per axis so a tiny tile or a huge scale can't blow up the
 		// vertex count.
-		if (x < 0.01f || y < 0.01f)
-		{
-			x = 0.01f;
-			y = 0.01f;
-		}
+		if (x < 0.01f) x = 0.01f;
+		if (y < 0.01f) y = 0.01f;
 
 		Vector2 min = new Vector2(rect.xMin / tex.width, rect.yMin / tex.height);
 		Vector2 max = new Vector2(rect.xMax / tex.width, rect.yMax / tex.height);

@@ -64,6 +64,14 @@ namespace Game.Tests
 			strip = Run("drag UI Root (2D)/ScreenManager/" + STRIP + "ScrollAreaCollider -300 0");
 			Assert.DoesNotContain("Monaco", strip);
 			Assert.Contains("label \"Portugal\"", strip);
+
+			// Held off centre, the strip centres its nearest card at once.
+			UIExtCenterScrolling centring = ScreenManager.Instance.GetScreenInstance("RallySelectionScreen").GetComponentInChildren<UIExtCenterScrolling>();
+			UIDraggablePanel panel = NGUITools.FindInParents<UIDraggablePanel>(centring.gameObject);
+			panel.MoveRelative(new Vector3(-120f, 0f, 0f));
+			centring.RecenterInstantly();
+			Vector3 centre = panel.transform.localPosition + new Vector3(panel.panel.clipRange.x, panel.panel.clipRange.y, 0f);
+			Assert.Equal(panel.transform.parent.TransformPoint(centre).x, centring.centeredObject.transform.position.x, 3);
 		}
 
 		[Fact]

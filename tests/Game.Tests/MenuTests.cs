@@ -124,6 +124,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AScreensOnlyButtonCanBeTakenOffIt()
+		{
+			Start();
+			Run("tap UI Root (2D)/TopBar/Animation/AnchorTopRight/PlayerProgressBar/StatisticsButton");
+			ScreenBase statistics = ScreenManager.Instance.GetScreenInstance("StatisticsScreen");
+
+			statistics.RemoveUiObject(statistics.transform.Find("UIElements/CloseScreenButton"));
+
+			Assert.DoesNotContain("CloseScreenButton", Run("wait 0.1"));
+		}
+
+		[Fact]
 		public void ACanceledQuitQuestionDoesNotQuitOnALaterMessage()
 		{
 			Start();

@@ -89,6 +89,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARaceEndedBeforeItsFirstCheckpointShowsItsXP()
+		{
+			StartAsPlayer(1000);
+			StartRace(TrackType.Monaco);
+			Run("wait 5");
+			Assert.Empty(GameSessionManager.SessionData.CheckpointPerformance);
+
+			World.Inst.FinishRace();
+
+			Assert.Contains("label \"9\"\n  label \"XP\"", Run("wait 20"));
+		}
+
+		[Fact]
 		public void TheExchangeCodeButtonOpensTheCodeScreenOverTheResults()
 		{
 			StartAsPlayer(0);
