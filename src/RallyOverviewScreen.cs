@@ -865,8 +865,8 @@ public class RallyOverviewScreen : ScreenBase
 
     private void OnCardDropped(GameObject _sender)
     {       
-        // Starts the snap-back delay. An OnDrop on another card within that time cancels it, and
-        // the raised depth keeps the card drawn on top meanwhile.
+        // Starts the snap-back delay. An OnDrop on another card within that time cancels it by a
+        // swap, and the raised depth keeps the card drawn on top meanwhile.
         if (mLastDraggedCard == _sender)
         {
             mWaitForDropTimer = TIME_TO_DISCARD_ON_DROP;
@@ -1099,10 +1099,6 @@ public class RallyOverviewScreen : ScreenBase
         mTutorialMessage.Show(false);
         if (mSwitchCardsTransitionTime < 0 && mLastDraggedCard != null)
         {
-            // Cancels the pending snap-back from OnCardDropped, since the card has landed on a
-            // target.
-            mWaitForDropTimer = -1;
-
             UIMenuCard lMenuCard1 = mCardButtonsByGO[_sender];
             UIMenuCard lMenuCard2 = mCardButtonsByGO[mLastDraggedCard];
             if (lMenuCard1.MenuCardType != UIMenuCard.UIMenuCardType.SmallCardLocked && lMenuCard2.MenuCardType != UIMenuCard.UIMenuCardType.SmallCardLocked)
@@ -1113,11 +1109,11 @@ public class RallyOverviewScreen : ScreenBase
                 uint lCardFirstIndex = GetIndex(_sender);
                 uint lCardSecondIndex = GetIndex(mLastDraggedCard);
                                 
-                // Swaps only happen between slots 2 to 5. Dropping on slots 0 or 1 does nothing
-                // here, and since the snap-back was already cancelled, the dragged card stays
-                // where it was dropped.
+                // Swaps only happen between slots 2 to 5. Only a swap cancels the pending
+                // snap-back from OnCardDropped; any other drop lets the card go back to its slot.
                 if (lCardFirstIndex >= 2 && lCardSecondIndex >= 2)
                 {
+                    mWaitForDropTimer = -1;
                     for (int i = 2; i < 6; ++i)
                     {
                         GameObject lCard = mBottomCards[i];
@@ -1364,11 +1360,9 @@ public class RallyOverviewScreen : ScreenBase
                                 Ray ray = mCamera.ScreenPointToRay(Input.mousePosition);
                                 RaycastHit hit;
 
-                                // The raycast uses the background camera, so anything it hits is
-                                // treated as a checkpoint; SelectCheckpoint indexes
-                                // mCheckpointsInfo with it and will throw for any object that is
-                                // not a checkpoint.
-                                if (Physics.Raycast(ray, out hit))
+                                // The raycast uses the background camera and can hit any collider;
+                                // only a checkpoint of this map is selected.
+                                if (Physics.Raycast(ray, out hit) && mCheckpointsInfo.ContainsKey(hit.transform.gameObject))
                                 {
                                     GameObject lGO = hit.transform.gameObject;
                                     SelectCheckpoint(lGO);                                                   
@@ -1409,6 +1403,8 @@ public class RallyOverviewScreen : ScreenBase
         if (!mTransitionToPacenoteSelection)
         {
             Destroy(mCurrentTrack);
+            Destroy(mStartBanner);
+            Destroy(mEndBanner);
 
             foreach (GameObject lCheckpoint in mCheckpointGOs)
             {

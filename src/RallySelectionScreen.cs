@@ -176,12 +176,13 @@ public class RallySelectionScreen : ScreenBase {
 		}
 
 		// The countdown starts only after the particles finish. A lock from a track click leaves
-		// the finished flag true, so it is also released after the same wait.
+		// the finished flag true, so it is also released after the same wait, which starts anew.
 		if (mInputLocked && mUnlockParticlesAnimationIsFinished) {
 			mReactivateInputAfterParticlesTimeout -= Time.deltaTime;
 
 			if (mReactivateInputAfterParticlesTimeout < 0f) {
 				LockInput(false);
+				mReactivateInputAfterParticlesTimeout = REACTIVATE_INPUT_AFTER_PARTICLES_WAIT_DURATION;
 			}
 		}
 

@@ -94,6 +94,24 @@ namespace Game.Tests
 
 			Assert.StartsWith("== RallySelectionScreen (Active)", Run("tap UI Root (2D)/TopBar/Animation/AnchorTopLeft/ReturnHeadline/ReturnButton"));
 			Assert.Contains("label \"Section 1\"", OpenTrack(TrackType.Sweden));
+			// Only the open track's start and finish banners are on the map.
+			Assert.Equal(2, GameObject.Find("GUIBackgroundObjects/Banners").transform.childCount);
+		}
+
+		[Fact]
+		public void AfterANewTracksCelebrationASecondTrackTapIsLockedOut()
+		{
+			StartAsPlayer(150);
+			GameProgressManager.Instance.LastLevelEnteringRSS = 1;
+			OpenRallySelection();
+			Run("wait 3");
+
+			// Two taps a frame apart, while the screen leaves for the first track.
+			RallySelectionScreen strip = RallySelectionScreen.Instance;
+			strip.OnTrackButtonClicked(GameObject.Find(SCREENS + STRIP + "DraggablePanel/Grid/02/TrackCard"));
+			Host.GameHost.Frames(Host.GameHost.FRAME * 2);
+			strip.OnTrackButtonClicked(GameObject.Find(SCREENS + STRIP + "DraggablePanel/Grid/01/TrackCard"));
+			Assert.Contains("label \"RALLY OVERVIEW SWEDEN\"", Run("wait 1"));
 		}
 
 		private static Camera MapCamera
