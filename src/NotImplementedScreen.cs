@@ -45,8 +45,8 @@ public class NotImplementedScreen : ScreenBase
 
     private void SelectTransitionType()
     {
-        // An exclusive upper bound of 6 gives values 0 to 5.
-        int rand = UnityEngine.Random.Range(0, 6);
+        // An exclusive upper bound of 7 gives values 0 to 6.
+        int rand = UnityEngine.Random.Range(0, 7);
 
         switch (rand)
         {

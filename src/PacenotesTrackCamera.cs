@@ -47,7 +47,7 @@ public class PacenotesTrackCamera : MonoBehaviour
 			}
 			else
 			{
-				mCamera.transform.position = Vector3.Lerp(mInitialPos, TargetPosition, Easing.Quartic.easeOut(mTimeMoving * Time.timeScale / MAX_TIME_MOVING));
+				mCamera.transform.position = Vector3.Lerp(mInitialPos, TargetPosition, Easing.Quartic.easeOut(mTimeMoving / MAX_TIME_MOVING));
 			}
 		}
 	}
@@ -70,8 +70,7 @@ public class PacenotesTrackCamera : MonoBehaviour
 		Vector3 newPos = new Vector3(Mathf.Clamp(_pos.x, mMinX, mMaxX), _pos.y, Mathf.Clamp(_pos.z, mMinY, mMaxY));
 		mCamera.transform.position = newPos;
 		mTimeMoving = 0f;
-		if(enabled)
-			mMovingEnabled = false;
+		mMovingEnabled = false;
 	}
 	
 	/// <summary>

@@ -360,6 +360,7 @@ public class TopBar : MonoBehaviour
 		mMessageScreen.Confirmed -=  StartRally;
         mMessageScreen.Canceled -=  CancelStartRally;
 		
+		CommunicationManager.Instance.SaveGame();
 		((RallyOverviewScreen)CurrentScreen).LoadTrackOnClose(mBestTimeBarHandler.Track);
 		CurrentScreen.ExitScreen();
 	}

@@ -213,7 +213,7 @@ public class TrackButton
         SetTrack(TrackType.Monaco);
         mButtonLeaderBoard.enabled = false;
         mButtonLeaderBoard.transform.GetChild(0).GetComponent<UISprite>().enabled = false;
-        mLabelBestTime.enabled = true;
+        mLabelBestTime.enabled = false;
         mFieldBestTime.enabled = false;
         mTargetTimes.alpha = 0.0f;
         mTargetTimes.SetTutorial();
@@ -274,8 +274,8 @@ public class TrackButton
             }
             else if (mTimerParticles < 0.225f)
             {
-                _positions[0] = new Vector3(p.x + mParticleSegmentSize.x * 0.0f + mParticleSegmentSize.x * delta, p.y - mParticleSegmentSize.y * 2.0f, p.z);
-                _positions[1] = new Vector3(p.x + mParticleSegmentSize.x * 0.0f - mParticleSegmentSize.x * delta, p.y - mParticleSegmentSize.y * 2.0f, p.z);
+                _positions[0] = new Vector3(p.x + mParticleSegmentSize.x * 0.0f - mParticleSegmentSize.x * delta, p.y - mParticleSegmentSize.y * 2.0f, p.z);
+                _positions[1] = new Vector3(p.x + mParticleSegmentSize.x * 0.0f + mParticleSegmentSize.x * delta, p.y - mParticleSegmentSize.y * 2.0f, p.z);
             }
             else if (mTimerParticles < 0.45f)
             {
