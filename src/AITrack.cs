@@ -300,8 +300,8 @@ public class AITrack : MonoBehaviour {
 		int prevIndex = GetPreviousRacePointIndex(_position);
 
 		// The search starts one point before the previous one so it can cover the two segments
-		// around the nearest point.
-		float currValue = BinarySearchGetSplineClosestPosition(_position, prevIndex - 1);
+		// around the nearest point; in the first segment it starts at the first point.
+		float currValue = BinarySearchGetSplineClosestPosition(_position, Mathf.Max(prevIndex - 1, 0));
 
 		return currValue;
 	}
@@ -335,8 +335,9 @@ public class AITrack : MonoBehaviour {
 	}
 
 	public int GetNextRacePointIndex(float _normPos) {
-		for (int i = m_racePoints.Length - 1; i >= 0; --i) {
-			if (_normPos > m_racePoints[i].normalizedTrackPosition)
+		// Returns -1 when the position lies at or beyond the last race point.
+		for (int i = 1; i < m_racePoints.Length; ++i) {
+			if (_normPos < m_racePoints[i].normalizedTrackPosition)
 				return i;
 		}
 

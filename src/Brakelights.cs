@@ -63,8 +63,8 @@ public class Brakelights
 			mBrakeLightsTimeout -= Time.deltaTime;
 		}
 
-		// Turn off brake lights if they are on and the timeout is done.
-		if (mBrakeLightsTimeout <= 0f)
+		// Turn off brake lights if they are on, the timeout is done and the car no longer brakes.
+		if (mBrakeLightsTimeout <= 0f && !_carIsBraking)
 		{
 			mBrakeLightsOn = false;
 			mBrakeLightsMaterial.SetFloat("_Intensity", 0f);

@@ -45,6 +45,12 @@ public class CamBackground : MonoBehaviour
         CalcQuadPos();
     }
 
+    private void OnDestroy()
+    {
+        // The material is made in Awake, so each awakening would leave one behind.
+        DestroyImmediate(mMaterial);
+    }
+
     private void CalcTextureInfo()
     {
         float t_fov = (textureFOV!=0) ? textureFOV : mCamera.fieldOfView;
@@ -103,7 +109,7 @@ public class CamBackground : MonoBehaviour
 
 
     // backgound reaction test
-    private GameObject   rotationTarget;
+    public GameObject   rotationTarget;
     private bool rotateDirectly = (true);
     float rotationVelocity;
     private float rotationStiffness = 36.0f;       // rotationStiffness determines how strongly the camera

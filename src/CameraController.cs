@@ -97,6 +97,9 @@ public class CameraController : MonoBehaviour
 	
 	public void SwitchToEndCamera()
 	{
+		// Without a finish camera the chase camera stays on, as in StartEndCamera.
+		if(m_raceFinishCamera == null)
+			return;
 		RestartCameras();
 		CurrentCameraState = CameraState.SwitchingToFinish;
 		CameraAnimation.Instance.SwitchToEndCamera(m_raceFinishCamera.transform);

@@ -154,7 +154,7 @@ public class Car : MonoBehaviour
 
     public bool BrakeLightsAreOn
     {
-        get { return mIsBraking; }
+        get { return mBrakeLightsAreOn; }
     }
 
     void Awake()
@@ -162,13 +162,20 @@ public class Car : MonoBehaviour
         mTransform = transform;
         mRigidbody = rigidbody;
 
-        // The static event keeps this car referenced and is never unsubscribed here.
+        // The static events keep this car referenced until OnDestroy unsubscribes it.
         CardController.OnCardPlayed += new CardController.CardPlayedDelegate(onCardPlayed);
         World.RaceStarted += HandleRaceStarted;
 
         //disable damn blob shadow!
         if (!GameCore.EnableBlobShadow)
             transform.FindChild("Blob Shadow Controller").GetComponent<Projector>().enabled = false;
+    }
+
+    void OnDestroy()
+    {
+        CardController.OnCardPlayed -= new CardController.CardPlayedDelegate(onCardPlayed);
+        World.RaceStarted -= HandleRaceStarted;
+        CheckpointController.CheckpointCleared -= HandleCheckpointCleared;
     }
 
     // Use this for initialization
@@ -724,8 +731,9 @@ public class Car : MonoBehaviour
         {
             // Handbrake drag X is below its initial value here, so sideways drag is divided by
             // speed relative to half the target speed: at exactly mTargetSpeed/2 it is unchanged,
-            // and faster cars slide more. Zero speed divides by zero.
-            dragForce.x /= (relativeVelocity.magnitude / (mTargetSpeed / 2f));
+            // and faster cars slide more. At a standstill there is no drag to divide.
+            if (relativeVelocity.magnitude > 0f)
+                dragForce.x /= (relativeVelocity.magnitude / (mTargetSpeed / 2f));
             // Forward drag grows by up to 2x when the velocity lines up with the car's facing, in
             // either direction.
             dragForce.z *= (1f + Mathf.Abs(Vector3.Dot(mRigidbody.velocity.normalized, mTransform.forward)));
@@ -814,7 +822,7 @@ public class Car : MonoBehaviour
                 {
                     // With no steering input and a small yaw rate, a random kick is used;
                     // otherwise the current yaw rate carries the spin on.
-                    if (mRigidbody.angularVelocity.y < 1f)
+                    if (Mathf.Abs(mRigidbody.angularVelocity.y) < 1f)
                     {
                         counterSteer = UnityEngine.Random.Range(-1f, 1f);
                     }
@@ -898,15 +906,16 @@ public class Car : MonoBehaviour
         float diff = mInitialDragMultiplierX - DragMultiplier.x;
         mHandbrakeTimer = 1f;
 
-        // Sideways drag rises back in a straight line over the given time; pressing the handbrake
-        // again ends the loop and snaps drag to its initial value.
+        // Sideways drag rises back in a straight line over the given time and then snaps to its
+        // initial value; pressing the handbrake again ends the loop and leaves the handbrake's drag.
         while (DragMultiplier.x < mInitialDragMultiplierX && !DriveInfo.TrackValues.HandbrakeEnabled)
         {
             DragMultiplier.x += diff * (Time.deltaTime / seconds);
             mHandbrakeTimer -= Time.deltaTime / seconds;
             yield return 0;
         }
-        DragMultiplier.x = mInitialDragMultiplierX;
+        if (!DriveInfo.TrackValues.HandbrakeEnabled)
+            DragMultiplier.x = mInitialDragMultiplierX;
         mHandbrakeTimer = 0f;
     }
 

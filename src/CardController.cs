@@ -238,9 +238,10 @@ public class CardController : MonoBehaviour
 
     private void InitAudioSequence(List<string> _audioSequence)
     {
-        // The list is replaced rather than appended to. The index is not reset here, since it only
-        // goes back to 0 when a sequence finishes.
+        // The list is replaced rather than appended to, and a sequence still playing is cut off,
+        // so the new one starts from its first item.
         mAudioSequence = _audioSequence;
+        mAudioSequencePlayingObjectIndex = 0;
         mIsPlayingAudioSequence = true;
         mPlayDirectionsAudioAfterCardPlayedTimeout = PLAY_DIRECTIONS_TIMEOUT_AFTER_CARD_PLAYED;
         mFirstItemOfAudioSequencePlayed = false;

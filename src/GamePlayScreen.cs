@@ -468,6 +468,8 @@ public class GamePlayScreen : ScreenBase {
         mPlayCardButtonsList = new List<PlayCardHandler>();
         mPlayCardButtons = new Dictionary<string, PlayCardHandler>();
         mCardButtonsUnused = new List<GameObject>();
+        mCardButtonsList.Clear();
+        mCardbuttonsAnimations.Clear();
 
         Vector3 extraOffsetBottom = Vector3.zero;
         Vector3 extraOffsetSides = Vector3.zero;

@@ -80,8 +80,8 @@ public class RacePoint : MonoBehaviour {
 			mUpdateTrack = true;
 		}
 		
-		// Scale is checked before rotation because UpdateTangent records the current rotation into
-		// the tangent; UpdateRotation then turns it again by the rotation delta.
+		// Scale is checked before rotation because UpdateTangent builds the tangent from the current
+		// rotation and records it, so UpdateRotation finds no delta left to turn it by.
 		if(mScale != transform.localScale)
 		{
 			UpdateTangent();
@@ -197,6 +197,7 @@ public class RacePoint : MonoBehaviour {
 		mTangent = new Vector3(0f, 0f, transform.localScale.z);
 		mTangent = transform.localRotation * mTangent;
 		mScale = transform.localScale;
+		mRotation = transform.localRotation;
 	}
 
 	/// <summary>

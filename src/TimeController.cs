@@ -101,6 +101,9 @@ public class TimeController : MonoBehaviour {
 					}
 					break;
 			}
+		}else {
+			// The paused time is not counted into the next frame's delta.
+			mLastRealtime = Time.realtimeSinceStartup;
 		}
 	}
 

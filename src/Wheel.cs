@@ -44,7 +44,7 @@ public class Wheel
     private static SuspensionInfo Suspension { get; set; }
     private static WheelFrictionCurve FrictionCurve { get; set; }
     
-    private static float GripFactor { get; set; }
+    private float GripFactor { get; set; }
 
     public static float Radius { get; private set; }
 
@@ -54,9 +54,6 @@ public class Wheel
     /// </summary>
     public static Wheel create(Transform _wheelTransform, Transform _parent, bool _isFrontWheel)
     {
-        // GripFactor is static, so creating any wheel resets the shared value to 1.
-        GripFactor = 1;
-        
         var go = new GameObject(_wheelTransform.name + " Collider");
         go.transform.position = _wheelTransform.position;
         go.transform.parent = _parent;
@@ -78,6 +75,8 @@ public class Wheel
         wheelCollider.suspensionSpring = js;
 
         var ret = new Wheel();
+        // Each wheel starts at grip 1, which the friction curve set below has.
+        ret.GripFactor = 1;
 
         ret.collider = wheelCollider;
         ret.colliderTransform = wheelCollider.transform;
@@ -203,8 +202,7 @@ public class Wheel
 
     public void AdjustFrictionCurve(float _gripFactor)
     {
-        // GripFactor is shared, so repeating the value last set on any wheel leaves this collider
-        // unchanged.
+        // Repeating the value last set on this wheel leaves its collider unchanged.
         if (_gripFactor != GripFactor)
         {
             GripFactor = _gripFactor;

@@ -57,6 +57,59 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARaceEndsAtTheFinishWithoutAFinishCameraAndTheCarStopsWithTheHandbrakeOn()
+		{
+			StartRace();
+			Run("wait 15");
+			World.Inst.CameraController.m_raceFinishCamera = null;
+			AITrack track = World.Inst.TrackController.CurrentTrack;
+			track.m_racePoints[track.m_endPoint + 1].handbrakePercent = 1f;
+
+			Assert.StartsWith("== ResultsScreen (Active)", Run("wait 120"));
+			Assert.Equal(CameraController.CameraState.Follow, World.Inst.CameraController.CurrentCameraState);
+			Run("wait 10");
+			Assert.Equal(Vector3.zero, World.Inst.Car.rigidbody.velocity);
+		}
+
+		[Fact]
+		public void TheTrackPlacesPositionsBetweenItsRacePointsAndFollowsThemWhenMoved()
+		{
+			StartRace();
+			Run("wait 5");
+			AITrack track = World.Inst.TrackController.CurrentTrack;
+			RacePoint first = track.m_racePoints[0];
+			RacePoint second = track.m_racePoints[1];
+
+			float progress = track.GetNearestSplineNormPosition((first.Position + second.Position) / 2f);
+			Assert.InRange(progress, first.normalizedTrackPosition, second.normalizedTrackPosition);
+			Assert.Equal(1, track.GetNextRacePointIndex(progress));
+
+			// Scale and rotation changed in the same frame: the tangent is the new rotation's once.
+			Transform point = track.m_racePoints[3].transform;
+			point.localRotation = Quaternion.Euler(0f, 30f, 0f) * point.localRotation;
+			point.localScale = new Vector3(1f, 1f, 20f);
+			Run("wait 0.1");
+			Assert.True(Vector3.Distance(point.localRotation * new Vector3(0f, 0f, 20f), track.m_racePoints[3].Tangent) < 0.01f);
+		}
+
+		[Fact]
+		public void TheTracksGripReachesBothDrivenWheels()
+		{
+			StartRace();
+			Run("wait 15");
+			foreach (RacePoint point in World.Inst.TrackController.CurrentTrack.m_racePoints)
+			{
+				point.grip = 0.5f;
+			}
+			Run("wait 1");
+
+			foreach (string wheel in new[] { "wheel_RL", "wheel_RR" })
+			{
+				Assert.Equal(0.5f, GameObject.Find(wheel + " Collider").GetComponent<WheelCollider>().sidewaysFriction.stiffness);
+			}
+		}
+
+		[Fact]
 		public void TheCarBackfires()
 		{
 			StartRace();
