@@ -103,7 +103,7 @@ public sealed class PlayerProgressDatabase : DataBase<ProgressData>
             }
         }
         
-        return i + (uint)1;
+        return i + 1;
     }
 
     /// <summary>

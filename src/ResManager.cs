@@ -90,9 +90,9 @@ public class ResManager : MonoBehaviour
 	
 
 	
-	private const Single ASPECT_RATIO_3_BY_2 = (Single)1.5f;
-	private const Single ASPECT_RATIO_4_BY_3 = (Single)1.3333334f;
-	private const Single ASPECT_RATIO_16_BY_9 = (Single)1.7777778f;
+	private const Single ASPECT_RATIO_3_BY_2 = 1.5f;
+	private const Single ASPECT_RATIO_4_BY_3 = 1.3333334f;
+	private const Single ASPECT_RATIO_16_BY_9 = 1.7777778f;
 	private const Boolean LANDSCAPE_MODE = true;
 	private const Int32 BLACK_BAR_LAYER = 26;
 	
