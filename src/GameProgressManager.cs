@@ -391,8 +391,7 @@ public class GameProgressManager
 		}
 		else
 		{
-			Unlocker locker = new Unlocker(_uniqueId, true);
-			mData.mUnlockedCards[_uniqueId] = locker;
+			mData.mUnlockedCards[_uniqueId] = new Unlocker(_uniqueId, true);
 		}
 	}
 	
@@ -663,10 +662,8 @@ public class GameProgressManager
 			if(_encryptionEnabled)
 			{
 				AesManaged aesProvider = new AesManaged ();
-				var keyBytes = AES_KEY;
-				var ivBytes = AES_IV;
-				aesProvider.Key = keyBytes;
-				aesProvider.IV = ivBytes;
+				aesProvider.Key = AES_KEY;
+				aesProvider.IV = AES_IV;
 				
 				ICryptoTransform encryptor = aesProvider.CreateEncryptor(aesProvider.Key, aesProvider.IV);	
                 //Streams need to be closed in reverse order from when they were created, and Flushed (if CryptoStream)
@@ -731,10 +728,8 @@ public class GameProgressManager
 			Stream inputStream = null;
 			if (_encryptionEnabled) {
 				AesManaged aesProvider = new AesManaged();
-				var keyBytes = AES_KEY;
-				var ivBytes = AES_IV;
-				aesProvider.Key = keyBytes;
-				aesProvider.IV = ivBytes;
+				aesProvider.Key = AES_KEY;
+				aesProvider.IV = AES_IV;
 				
 				ICryptoTransform decryptor = aesProvider.CreateDecryptor(aesProvider.Key, aesProvider.IV);
 				MemoryStream chainedMemStream = new MemoryStream(_loadedData);
