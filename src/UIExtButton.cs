@@ -43,10 +43,10 @@ public class UIExtButton : MonoBehaviour
             t = transform;
             while (t != null)
             {
-                TopBar sb = t.GetComponent<TopBar>();
-                if (sb != null)
+                TopBar topBar = t.GetComponent<TopBar>();
+                if (topBar != null)
                 {
-                    target = sb.Client;
+                    target = topBar.Client;
                     break;
                 }
                 t = t.parent;
