@@ -450,8 +450,8 @@ public class UIMenuCard
     /// </summary>
     private void InitUnselected(bool _isLocked, int _unlockSlotLevel)
     {
-        UISlicedSprite emptyLabel = mParent.transform.Find("EmptyBorder").GetComponent<UISlicedSprite>();
-        UILabel l = mParent.transform.Find("EmptyLabel").GetComponent<UILabel>();
+        UISlicedSprite emptyBorder = mParent.transform.Find("EmptyBorder").GetComponent<UISlicedSprite>();
+        UILabel emptyLabel = mParent.transform.Find("EmptyLabel").GetComponent<UILabel>();
         UISlicedSprite fillSprite = mParent.transform.Find("FillSprite").GetComponent<UISlicedSprite>();
 
         for (int i = 0; i < 3; i++)
@@ -474,21 +474,21 @@ public class UIMenuCard
         mParent.transform.Find("CardStraightShapes").gameObject.active = false;
         mParent.transform.Find("CardCurveShapes").gameObject.active = false;
 
+        emptyBorder.enabled = true;
         emptyLabel.enabled = true;
-        l.enabled = true;
 
         if (_isLocked)
         {
-            l.text = Loca.Get("MENU_CARD_SMALL_LOCKED") + " " + _unlockSlotLevel.ToString();
+            emptyLabel.text = Loca.Get("MENU_CARD_SMALL_LOCKED") + " " + _unlockSlotLevel.ToString();
+            emptyBorder.color = new Color(0.43137255f, 0.43137255f, 0.43137255f);
             emptyLabel.color = new Color(0.43137255f, 0.43137255f, 0.43137255f);
-            l.color = new Color(0.43137255f, 0.43137255f, 0.43137255f);
             fillSprite.color = Color.black;
         }
         else
         {
-            l.text = Loca.Get("MENU_CARD_SMALL_SELECT");
+            emptyLabel.text = Loca.Get("MENU_CARD_SMALL_SELECT");
+            emptyBorder.color = new Color(1f, 1f, 1f);
             emptyLabel.color = new Color(1f, 1f, 1f);
-            l.color = new Color(1f, 1f, 1f);
             fillSprite.color = new Color(0, 0.45882353f, 0.7490196f);
         }
 
