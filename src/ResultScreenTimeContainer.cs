@@ -199,8 +199,8 @@ public class ResultScreenTimeContainer
                                 float goldTime = 0;
                                 int numGoldTimes = 0;
                                 // This assumes track types run from 0 to DataCount-1.
-                                int totalMedals = Data.Tracks.DataCount;
-                                for (int i = 0; i < totalMedals; ++i)
+                                int numTracks = Data.Tracks.DataCount;
+                                for (int i = 0; i < numTracks; ++i)
                                 {
                                     if (Data.Tracks.GetTrackMedalTimes((TrackType)i).TryGetValue(MedalType.Gold, out goldTime))
                                     {
@@ -211,7 +211,7 @@ public class ResultScreenTimeContainer
                                     }
                                 }
 
-                                AchievementManager.Instance.RegisterAchievement(AchievementType.GoldMedalInEachRace, (float)numGoldTimes / (float)totalMedals);
+                                AchievementManager.Instance.RegisterAchievement(AchievementType.GoldMedalInEachRace, (float)numGoldTimes / (float)numTracks);
                             }
                         }
 
