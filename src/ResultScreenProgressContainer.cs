@@ -74,7 +74,7 @@ public class ResultScreenProgressContainer
                     AudioController.Play("experience", AudioHolder.AudioHolderTransform);
 
                     uint deltaExp;
-                    uint levelUpExp = GameProgressManager.Instance.PlayerExp;
+                    uint previousExp = GameProgressManager.Instance.PlayerExp;
                     bool didLevelUp = false;
                     if (GameProgressManager.Instance.TryLevelUp(discreteExpPoints, out deltaExp))
                     {
@@ -85,7 +85,7 @@ public class ResultScreenProgressContainer
 
                     // Integer division gives the hundreds bucket, e.g. going from 190 to 210
                     // crosses 200 and grants a card.
-                    if (Mathf.FloorToInt((float)(levelUpExp / 100u)) < Mathf.FloorToInt((float)(GameProgressManager.Instance.PlayerExp / 100u)))
+                    if (Mathf.FloorToInt((float)(previousExp / 100u)) < Mathf.FloorToInt((float)(GameProgressManager.Instance.PlayerExp / 100u)))
                     {
                         mScreen.GainCard(ResultsScreen.RewardReason.HundredXP, didLevelUp);
                     }
