@@ -5,9 +5,9 @@ using System.Collections.Generic;
 public class ResultsScreen : ScreenBase {
     
 	private class AnimCard {
-		public AnimCard(AnimationState _state, ResultScreenScrollGridContent _rs) {
+		public AnimCard(AnimationState _state, ResultScreenScrollGridContent _card) {
 			Anim = _state;
-			Card = _rs;
+			Card = _card;
 		}
 		public AnimationState Anim { get; set; }
 		public ResultScreenScrollGridContent Card { get; set; }
