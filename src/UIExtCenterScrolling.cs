@@ -58,8 +58,8 @@ public class UIExtCenterScrolling : MonoBehaviour
     /// <summary>
     /// Move centered index
     /// </summary>
-    /// <param name="_q">delta index</param>
-    public void MoveCenteredIndex(int _q) { CenteredIndex += _q; }
+    /// <param name="_delta">delta index</param>
+    public void MoveCenteredIndex(int _delta) { CenteredIndex += _delta; }
 
     /// <summary>
     /// Center scroll view on specified index
