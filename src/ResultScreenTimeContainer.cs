@@ -107,7 +107,7 @@ public class ResultScreenTimeContainer
                         {
                             // The time is truncated to hundredths, e.g. 61.237 becomes 61.23. The
                             // shown value and the stored best time therefore match.
-                            float time = Mathf.Floor((float)(mAchievedTimeValue * 100)) / 100.0f;
+                            float time = Mathf.Floor(mAchievedTimeValue * 100) / 100.0f;
                             mYourTime.text = Format.RaceTimes(time);
                             mYourTime.alpha = 1;
 
