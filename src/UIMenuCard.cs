@@ -860,7 +860,7 @@ public class UIMenuCard
                     position.y - mParticleSegmentSize.y * 1 + mParticleSegmentSize.y * particle,
                     position.z);
             }
-            else if (mTimerParticles < 0.75f)
+            else if (mTimerParticles < TIMER_PARTICLES)
             {
                 tempParticlePositions[0] = new Vector3(
                     position.x + mParticleSegmentSize.x * -1 + mParticleSegmentSize.x * particle,
