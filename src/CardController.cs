@@ -777,7 +777,7 @@ public class CardController : MonoBehaviour
         }
 
         //Calculate and add energy.
-        GameSessionManager.SessionData.CurrentEnergy += (int)addEnergy;
+        GameSessionManager.SessionData.CurrentEnergy += addEnergy;
 
         //No energy can exceed 10.
         if (GameSessionManager.SessionData.CurrentEnergy > 10)

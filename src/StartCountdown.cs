@@ -28,7 +28,7 @@ public class StartCountdown
 	//Count 3 lights to count down. Then on the 4th countdown (0) show green lights
 	public void UpdateStartCountdown()
 	{
-		float sessionTime = GameSessionManager.SessionData.StartCountdown * 1.0f;
+		float sessionTime = GameSessionManager.SessionData.StartCountdown;
 		
 		if (sessionTime >= 0)
 		{
