@@ -27,7 +27,7 @@ public class BackFire
 		System.Random random = new System.Random();
 		float sign = Mathf.Sign(0.5f - (float)random.NextDouble());
 		// The first burst lasts between -0.5 and 1.5 seconds, so it may end on the first update.
-		mBackFireActivatedTimeout = 0.5f + sign * (float)random.NextDouble();
+		mBackFireActivatedTimeout = BACKFIRE_ACTIVATED_TIME + sign * (float)random.NextDouble();
 		mBackFireEnabled = 0f;
 		mSoundWaitTimer = 0f;
 	}
@@ -80,7 +80,7 @@ public class BackFire
 				{
 					float sign = Mathf.Sign(0.5f - UnityEngine.Random.value);
 					// Next burst ranges 0.25 to 0.75 seconds.
-					mBackFireActivatedTimeout = 0.5f * (1.0f + sign * UnityEngine.Random.value * 0.5f);
+					mBackFireActivatedTimeout = BACKFIRE_ACTIVATED_TIME * (1.0f + sign * UnityEngine.Random.value * 0.5f);
 				}
 			}
 		}
