@@ -70,14 +70,11 @@ public class AITrack : MonoBehaviour {
 		}
 
 		private TrackTerrainData GetTerrainDataFromDatabase(TerrainType _terrainType) {
-			TrackTerrainData data = Data.Terrains.Get(_terrainType);
-
-			return data;
+			return Data.Terrains.Get(_terrainType);
 		}
 
 		public int TextureId() {
-			var textId = GetTerrainDataFromDatabase(terrainType).TextureId;
-			return textId;
+			return GetTerrainDataFromDatabase(terrainType).TextureId;
 		}
 	}
 
@@ -301,9 +298,7 @@ public class AITrack : MonoBehaviour {
 
 		// The search starts one point before the previous one so it can cover the two segments
 		// around the nearest point; in the first segment it starts at the first point.
-		float currValue = BinarySearchGetSplineClosestPosition(_position, Mathf.Max(prevIndex - 1, 0));
-
-		return currValue;
+		return BinarySearchGetSplineClosestPosition(_position, Mathf.Max(prevIndex - 1, 0));
 	}
 
 	public int GetPreviousRacePointIndex(Vector3 _position) {
@@ -604,7 +599,7 @@ public class AITrack : MonoBehaviour {
 		float distanceNormalized = (float)initialDistanceIndex / prevRacePoint.Distances.Length;
 		distanceNormalized = distanceNormalized + (distanceNorm / prevRacePoint.Distances.Length);
 
-		Vector3 bezierPosition = SplineHelper.SampleCubicBezier(
+		return SplineHelper.SampleCubicBezier(
 					m_racePoints[initialRacePoint].Position,
 					m_racePoints[initialRacePoint].Position - m_racePoints[initialRacePoint].Tangent,
 
@@ -612,8 +607,6 @@ public class AITrack : MonoBehaviour {
 					m_racePoints[initialRacePoint + 1].Position,
 					distanceNormalized
 				);
-
-		return bezierPosition;
 	}
 
 	/// <summary>

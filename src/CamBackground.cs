@@ -27,8 +27,7 @@ public class CamBackground : MonoBehaviour
     private void Awake()
     {
         mCamera = camera;
-        Shader shader = bgShader;
-        mMaterial = new Material(shader);
+        mMaterial = new Material(bgShader);
         mMaterial.mainTexture = camBackgroundTex;
         // Quad distance of 500 units; the size below scales with it so the apparent size stays the
         // same.

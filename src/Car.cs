@@ -869,9 +869,8 @@ public class Car : MonoBehaviour
         var gearAbove = mEngine.CurrentGear == 0 ? 0 : mEngine.GetSpeedForGear(mEngine.CurrentGear);
         // Fraction of the way through the current gear's speed band, mapped into [gear*0.1, 1];
         // gear 0 starts its band at 0.
-        var gearState = ((relativeVelocity.z - gearAbove) / (mEngine.GetSpeedForGear(mEngine.CurrentGear + 1) - gearAbove))
+        return ((relativeVelocity.z - gearAbove) / (mEngine.GetSpeedForGear(mEngine.CurrentGear + 1) - gearAbove))
                         * (1f - (mEngine.CurrentGear * 0.1f)) + (mEngine.CurrentGear * 0.1f);
-        return gearState;
     }
 
     private void FlipCar()

@@ -318,8 +318,7 @@ public class GamePlayScreen : ScreenBase {
     private bool TransformCardsIntoButtonsAnimationFinished {
         get
         {
-            bool butonsFadeInFinished = true;
-            return mState == CardAnimationState.Finished && mButtonsFadeInFinished == butonsFadeInFinished;
+            return mState == CardAnimationState.Finished && mButtonsFadeInFinished == true;
         }
     }
     #endregion

@@ -207,8 +207,7 @@ public class RacePoint : MonoBehaviour {
 	/// </summary>
 	private void UpdateRotation()
 	{
-		Quaternion temp = Quaternion.Inverse(mRotation);
-		mTangent = transform.localRotation * temp * mTangent;
+		mTangent = transform.localRotation * Quaternion.Inverse(mRotation) * mTangent;
 		mRotation = transform.localRotation;
 	}
 	
