@@ -318,7 +318,7 @@ public class GamePlayScreen : ScreenBase {
     private bool TransformCardsIntoButtonsAnimationFinished {
         get
         {
-            return mState == CardAnimationState.Finished && mButtonsFadeInFinished == true;
+            return mState == CardAnimationState.Finished && mButtonsFadeInFinished;
         }
     }
     #endregion
