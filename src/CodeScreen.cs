@@ -123,7 +123,7 @@ public class CodeScreen : ScreenBase {
             case CardUnlockResult.SuccessfullyUnlocked:
                 AchievementManager.Instance.RegisterAchievement(AchievementType.UnlockPacenoteUsingCode, 1.0f);
                 // Progress is the unlocked share of all cards, e.g. 12 of 48 gives 0.25.
-                AchievementManager.Instance.RegisterAchievement(AchievementType.AllPacenotes, (float)GameProgressManager.Instance.GetUnlockedCardIds().Length / (float)Data.CardsDatabase.Cards.Length);
+                AchievementManager.Instance.RegisterAchievement(AchievementType.AllPacenotes, (float)GameProgressManager.Instance.GetUnlockedCardIds().Length / Data.CardsDatabase.Cards.Length);
                 
                 ChangeCard(cardID);
                 // The code is sent after the card change and before the unlock animation plays.

@@ -189,7 +189,7 @@ public class MessageScreen : ScreenBase
     /// </summary>
     private void RescaleButtons(bool _cancelToo)
     {
-        const int BUTTON_WIDTH = (int)230;
+        const int BUTTON_WIDTH = 230;
 
         if (_cancelToo)
         {

@@ -358,7 +358,7 @@ public class RallyOverviewScreen : ScreenBase
 
         TrackInfo TrackInfo = TrackCheckpointData.TRACK_CHECKPOINT_DATA[_track];
 
-        mStartBanner = (GameObject)Instantiate(bannerPrefab) as GameObject;
+        mStartBanner = (GameObject)Instantiate(bannerPrefab);
         mStartBanner.transform.parent = mBanners.transform;
         // Map objects sit 500 units above the track positions so they draw over the road for the
         // top-down background camera.
@@ -371,7 +371,7 @@ public class RallyOverviewScreen : ScreenBase
 
         mStartBanner.renderer.material = MapBannerMaterial(mTrackType);
 
-        mEndBanner = (GameObject)Instantiate(bannerPrefab) as GameObject;
+        mEndBanner = (GameObject)Instantiate(bannerPrefab);
         mEndBanner.transform.parent = mBanners.transform;
         mEndBanner.transform.position = TrackInfo.EndPosition + new Vector3(0, 500, 0);
         mEndBanner.transform.rotation = mEndBanner.transform.rotation * Quaternion.Euler(0, TrackInfo.EndRotation, 0);
@@ -399,7 +399,7 @@ public class RallyOverviewScreen : ScreenBase
 
         foreach (CheckpointInfo lCheckpointInfo in lCheckpointInfos)
         {
-            GameObject cpGo = (GameObject)GameObject.Instantiate(checkpointPrefab) as GameObject;
+            GameObject cpGo = (GameObject)GameObject.Instantiate(checkpointPrefab);
             cpGo.layer = BACKGROUND_LAYER;
             cpGo.transform.position = lCheckpointInfo.Position + new Vector3(0, 500, 0);
             cpGo.transform.localScale = Vector3.one * 50.0f;

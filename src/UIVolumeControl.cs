@@ -122,7 +122,7 @@ public class UIVolumeControl
                 string l = ((int)(v * 100f)).ToString() + "%";
                 // Assignment in the condition; changed is true only when the shown percentage
                 // changed, which limits the select sound.
-                if (changed = (string.Compare(mValueLabel.text, l.ToString()) != 0))
+                if (changed = (string.Compare(mValueLabel.text, l) != 0))
                 {
                     mValueLabel.text = l;
                 }
