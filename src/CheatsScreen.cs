@@ -67,21 +67,21 @@ public class CheatsScreen : ScreenBase
 		GameProgressManager.Instance.CurrentTutorialProgress.IngameTutorialFinished = true;
 		GameProgressManager.Instance.CurrentTutorialProgress.MenuTutorialFinished = true;
 		uint newLevel 	= 0;
-		uint oldLevel 	= 0;
+		uint oldExp 	= 0;
 		bool isLevelUp = false;
 		// Adds exp one point at a time so every threshold crossed triggers its own level-up and
 		// card unlock.
 		for (int i = 0; i < mXPIncrement; i++) {
 			isLevelUp = false;
-			oldLevel = GameProgressManager.Instance.PlayerExp;
+			oldExp = GameProgressManager.Instance.PlayerExp;
 			if (GameProgressManager.Instance.TryLevelUp (1, out newLevel)) {
 				AudioController.Play("levelup", AudioHolder.AudioHolderTransform);
 				CardUnlockManager.Instance.TryUnlockCard ((int)newLevel, true);
 				isLevelUp = true;
 			}
-			// Integer division here: oldLevel actually holds exp, so this fires each time exp
+			// Integer division here: oldExp is the exp before this step, so this fires each time exp
 			// crosses a multiple of 100, e.g. 199 to 200.
-			if(Mathf.FloorToInt(oldLevel/100) < Mathf.FloorToInt(GameProgressManager.Instance.PlayerExp/100)){
+			if(Mathf.FloorToInt(oldExp/100) < Mathf.FloorToInt(GameProgressManager.Instance.PlayerExp/100)){
 				if(isLevelUp){
 					// When a level-up happened in the same step, the previous level is used for
 					// this unlock so the level-up unlock is not repeated.
