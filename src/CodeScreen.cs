@@ -107,7 +107,7 @@ public class CodeScreen : ScreenBase {
         mBorder.color = Props.COLOR_FONT_WHITE;
     }
 
-    void CodeToUpper(GameObject _sender, string _foo) {
+    void CodeToUpper(GameObject _sender, string _text) {
         mCode.text = mCode.text.ToUpper();
     }
 
