@@ -196,10 +196,10 @@ public class MainMenuScreen : ScreenBase
 
 	private void Print<T>()
 	{
-		var meshes = Resources.FindObjectsOfTypeAll(typeof(T));
+		var objects = Resources.FindObjectsOfTypeAll(typeof(T));
 
-		var text = "=== Anzahl: " + typeof(T).ToString() + ": " + meshes.Length + "===";
-		foreach(var obj in meshes)
+		var text = "=== Anzahl: " + typeof(T).ToString() + ": " + objects.Length + "===";
+		foreach(var obj in objects)
 		{
 			text += "\n" + obj.name;	
 		}
