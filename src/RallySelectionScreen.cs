@@ -92,21 +92,21 @@ public class RallySelectionScreen : ScreenBase {
 			if ((int)GameProgressManager.Instance.LastUnlockedTrack > (int)GameProgressManager.Instance.LastUnlockedTrackWhenRSSEntered)
 			{
 				// at least one new track unlocked!
-				int tempIndex = (int)GameProgressManager.Instance.LastUnlockedTrack;
+				int trackIndex = (int)GameProgressManager.Instance.LastUnlockedTrack;
 				// Walk back from the last unlocked track to the nearest enabled one, so a newly
 				// unlocked but disabled track does not trigger the celebration; the index stops at
 				// -1 if none is enabled.
-				while ((tempIndex > -1) && (!Data.Tracks.Get(tempIndex).Enabled))
+				while ((trackIndex > -1) && (!Data.Tracks.Get(trackIndex).Enabled))
 				{
-					tempIndex--;
+					trackIndex--;
 				}
 
-				if (tempIndex > (int)GameProgressManager.Instance.LastUnlockedTrackWhenRSSEntered)
+				if (trackIndex > (int)GameProgressManager.Instance.LastUnlockedTrackWhenRSSEntered)
 				{
 					// Only when an enabled track past the one known on entry exists: the +1 turns
 					// the track index into a button index, the same offset LoadTrack stores in
 					// LastRacePlayedIndex. Example: track 3 gives button 4.
-					lastPlayedRallyIndex = tempIndex + 1;
+					lastPlayedRallyIndex = trackIndex + 1;
 					mParticleIndex = lastPlayedRallyIndex;
 					// Input stays locked until the unlock particles end and the wait after them
 					// has run out, so the player sees the new track before leaving.
