@@ -118,8 +118,8 @@ public class SelectPacenoteScreen : ScreenBase
 		base.Start();
 		// Places the arrows at the x offset of the label, rounded to whole pixels. For example, a
 		// label at 87.6 puts the arrows at 88.
-		int width = Mathf.RoundToInt(mUseSelectedPacenoteLabel.transform.localPosition.x);
-		mStartArrowsSpriteTrans.localPosition = new Vector3(width, mStartArrowsSpriteTrans.localPosition.y, mStartArrowsSpriteTrans.localPosition.z);
+		int labelX = Mathf.RoundToInt(mUseSelectedPacenoteLabel.transform.localPosition.x);
+		mStartArrowsSpriteTrans.localPosition = new Vector3(labelX, mStartArrowsSpriteTrans.localPosition.y, mStartArrowsSpriteTrans.localPosition.z);
 	}
 
 	/// <summary>
