@@ -119,12 +119,12 @@ public class UIVolumeControl
             if (v != (mIsMusic ? GameProgressManager.Instance.MusicVolume : GameProgressManager.Instance.SoundVolume)) // float precision, sometimes not 100% but 99.99%
             {
                 bool changed = false;
-                string l = ((int)(v * 100f)).ToString() + "%";
+                string percentText = ((int)(v * 100f)).ToString() + "%";
                 // Assignment in the condition; changed is true only when the shown percentage
                 // changed, which limits the select sound.
-                if (changed = (string.Compare(mValueLabel.text, l) != 0))
+                if (changed = (string.Compare(mValueLabel.text, percentText) != 0))
                 {
-                    mValueLabel.text = l;
+                    mValueLabel.text = percentText;
                 }
                 
                 // Moving the slider while muted switches the sound back on.
