@@ -262,8 +262,8 @@ public class TutorialManager : MonoBehaviour
         {
           // Clamps the overshoot so the timer never holds a negative value into a later state.
           mTimer = 0.0f;
-          GameObject gameObject = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
-          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          GameObject button = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
+          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
           float arrowOffset = 0;
           Vector3 messageOffset = Vector3.zero;
@@ -291,7 +291,7 @@ public class TutorialManager : MonoBehaviour
           float xPosition = (ResManager.CurrentHudCardButtonsConfiguration != ResManager.HUDCardButtonsConfiguration.SidesCenter) ? 480.0f : 346;
           float yPosition = (ResManager.CurrentHudCardButtonsConfiguration != ResManager.HUDCardButtonsConfiguration.SidesCenter) ? -80.0f : -120;
           config1 = new TutorialMessageConfig(UIExtAnchor.Side.TopLeft, true, false, new Vector3(xPosition, yPosition, 0), 450, UITutorialMessage.ArrowSide.Top, 0.019f, true, color, BEFORE1ST_TITLE1, BEFORE1ST_MESSAGE1, false);
-          config2 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, BEFORE1ST_TITLE2, BEFORE1ST_MESSAGE2, false);
+          config2 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, BEFORE1ST_TITLE2, BEFORE1ST_MESSAGE2, false);
           config3 = null;
           popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
           popup.Init(config1, config2, config3, false);
@@ -304,8 +304,8 @@ public class TutorialManager : MonoBehaviour
 
       case InGameTutorialState.FirstCP:
         {
-          GameObject gameObject = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
-          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          GameObject button = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
+          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
           float arrowOffset = 0;
           Vector3 messageOffset = Vector3.zero;
@@ -327,14 +327,14 @@ public class TutorialManager : MonoBehaviour
               messageOffset = MESSAGE_OFFSET_FOR_HUD_SIDESBOTTOM;
               break;
           }
-          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, FIRSTCP_TITLE1, FIRSTCP_MESSAGE1, false);
+          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, FIRSTCP_TITLE1, FIRSTCP_MESSAGE1, false);
           config2 = null;
           config3 = null;
           popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
           popup.Init(config1, config2, config3, true);
           // Only the card button can be tapped to close this hint; the tap plays the card through
           // HandleTutorialScreenPressed.
-          popup.SetClickableArea(gameObject);
+          popup.SetClickableArea(button);
           popup.Closed += HandleTutorialScreenClosed;
           // The Pressed handler removes itself, so only the first tap plays the card.
           popup.Pressed += HandleTutorialScreenPressed;
@@ -354,8 +354,8 @@ public class TutorialManager : MonoBehaviour
         {
           config1 = new TutorialMessageConfig(new Vector3(480, -70, 0), 450, UITutorialMessage.ArrowSide.Top, 0.5f, false, color, AFTER1ST_TITLE1, AFTER1ST_MESSAGE1);
 
-          GameObject gameObject = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
-          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          GameObject button = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
+          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
           float arrowOffset = 0;
           Vector3 messageOffset = Vector3.zero;
@@ -379,10 +379,10 @@ public class TutorialManager : MonoBehaviour
               messageOffset = MESSAGE_OFFSET_FOR_HUD_BOTTOM;
               break;
           }
-          config2 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 300, arrowSide, arrowOffset, true, color, AFTER1ST_TITLE2, AFTER1ST_MESSAGE2, false);
+          config2 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 300, arrowSide, arrowOffset, true, color, AFTER1ST_TITLE2, AFTER1ST_MESSAGE2, false);
 
-          gameObject = GameObject.Find(STANDARD_STRAIGHT_BUTTON_NAME);
-          anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          button = GameObject.Find(STANDARD_STRAIGHT_BUTTON_NAME);
+          anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           arrowSide = UITutorialMessage.ArrowSide.Bottom;
           arrowOffset = 0;
           messageOffset = Vector3.zero;
@@ -406,7 +406,7 @@ public class TutorialManager : MonoBehaviour
           }
           // Mirror messageOffset over the X axis (x => -x).
           messageOffset = new Vector3(-messageOffset.x, messageOffset.y, messageOffset.z);
-          config3 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 300, arrowSide, arrowOffset, true, color, AFTER1ST_TITLE3, AFTER1ST_MESSAGE3, false);
+          config3 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 300, arrowSide, arrowOffset, true, color, AFTER1ST_TITLE3, AFTER1ST_MESSAGE3, false);
 
           popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
           popup.EnableCurveSprites(true);
@@ -426,8 +426,8 @@ public class TutorialManager : MonoBehaviour
         if (mTimer < 0.0f)
         {
           mTimer = 0.0f;
-          GameObject gameObject = GameObject.Find(SPECIAL_CURVE_BUTTON_NAME);
-          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          GameObject button = GameObject.Find(SPECIAL_CURVE_BUTTON_NAME);
+          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
           float arrowOffset = 0;
           Vector3 messageOffset = Vector3.zero;
@@ -449,7 +449,7 @@ public class TutorialManager : MonoBehaviour
               messageOffset = MESSAGE_OFFSET_FOR_HUD_SIDESBOTTOM;
               break;
           }
-          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, AFTER4TH_TITLE1, AFTER4TH_MESSAGE1, false);
+          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, AFTER4TH_TITLE1, AFTER4TH_MESSAGE1, false);
           config2 = new TutorialMessageConfig(new Vector3(480, -70, 0), 450, UITutorialMessage.ArrowSide.Top, 0.5f, false, color, AFTER4TH_TITLE3, AFTER4TH_MESSAGE3);
           config3 = null;
           popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
@@ -495,8 +495,8 @@ public class TutorialManager : MonoBehaviour
 
       case InGameTutorialState.BadTiming:
         {
-          GameObject gameObject = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
-          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+          GameObject button = GameObject.Find(STANDARD_CURVE_BUTTON_NAME);
+          UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(button.transform);
           UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
           float arrowOffset = 0;
           Vector3 messageOffset = Vector3.zero;
@@ -518,12 +518,12 @@ public class TutorialManager : MonoBehaviour
               messageOffset = MESSAGE_OFFSET_FOR_HUD_SIDESBOTTOM;
               break;
           }
-          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, BADTIMING_TITLE, BADTIMING_MESSAGE, false);
+          config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, button.transform.localPosition + messageOffset, 450, arrowSide, arrowOffset, true, color, BADTIMING_TITLE, BADTIMING_MESSAGE, false);
           config2 = null;
           config3 = null;
           popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
           popup.Init(config1, config2, config3, false);
-          popup.SetClickableArea(gameObject);
+          popup.SetClickableArea(button);
           popup.Pressed += HandleTutorialScreenPressed;
           popup.Closed += HandleTutorialScreenClosed;
           mLastInGameState = mCurrentInGameState;
@@ -704,17 +704,17 @@ public class TutorialManager : MonoBehaviour
     Color color = ARROW_MENU_COLOR;
     // Part three points at a card slot the overview screen supplies and lets only that slot be
     // tapped.
-    GameObject gameObject = RallyOverviewScreen.Instance.GetCardSlotForTutorial;
-    UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(gameObject.transform);
+    GameObject cardSlot = RallyOverviewScreen.Instance.GetCardSlotForTutorial;
+    UIExtAnchor anchor = NGUIHelper.GetParentUIExtAnchor(cardSlot.transform);
     UITutorialMessage.ArrowSide arrowSide = UITutorialMessage.ArrowSide.Bottom;
     float arrowOffset = 0.455f;
     Vector3 messageOffset = CARDSLOT_OFFSET;
-    config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, gameObject.transform.localPosition + messageOffset, 400, arrowSide, arrowOffset, true, color, RO_WELCOME_TITLE5, RO_WELCOME_MESSAGE5, false);
+    config1 = new TutorialMessageConfig(anchor.side, anchor.useLayoutOffset, anchor.useLayoutOffsetX, anchor.useLayoutOffsetY, cardSlot.transform.localPosition + messageOffset, 400, arrowSide, arrowOffset, true, color, RO_WELCOME_TITLE5, RO_WELCOME_MESSAGE5, false);
     config2 = null;
     config3 = null;
     popup = (TutorialPopupScreen)ScreenManager.Instance.OpenScreen("TutorialPopupScreen");
     popup.Init(config1, config2, config3, true);
-    popup.SetClickableArea(gameObject);
+    popup.SetClickableArea(cardSlot);
     // The welcome counts as shown only once the last part closes, so leaving earlier repeats it on
     // the next visit.
     popup.Closed += HandleRallyOverviewWelcomeShown;
