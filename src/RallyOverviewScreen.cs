@@ -1364,8 +1364,7 @@ public class RallyOverviewScreen : ScreenBase
                                 // only a checkpoint of this map is selected.
                                 if (Physics.Raycast(ray, out hit) && mCheckpointsInfo.ContainsKey(hit.transform.gameObject))
                                 {
-                                    GameObject lGO = hit.transform.gameObject;
-                                    SelectCheckpoint(lGO);                                                   
+                                    SelectCheckpoint(hit.transform.gameObject);                                                   
                                 }
                             }
                             mTimeDragging = -1.0f;

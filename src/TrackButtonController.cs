@@ -22,8 +22,7 @@ public class TrackButtonController
 
         for (int i = 1; i < _buttons.Length; i++)
         {
-            GameObject _button = _buttons[i].transform.GetChild(0).gameObject;
-            mButtons.Add(new TrackButton(_button));
+            mButtons.Add(new TrackButton(_buttons[i].transform.GetChild(0).gameObject));
         }
 
         mLastTransitionPosition = 1.0f;
