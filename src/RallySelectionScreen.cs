@@ -259,7 +259,7 @@ public class RallySelectionScreen : ScreenBase {
 		base.AnimateTransition (_transitionOn, _firstFrame, _lastFrame);
 		mTrackButtons.AnimateTransitions(_transitionOn, TransitionPosition, _firstFrame, _lastFrame, mCenterOnChild.CenteredIndex);
 
-		if (_transitionOn && _lastFrame && _lastFrame) {
+		if (_transitionOn && _lastFrame) {
 			TutorialManager.Instance.RallySelectionScreenOpened ();
 
 			if (mParticleIndex > -1) {
